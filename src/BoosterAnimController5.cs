@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class BoosterAnimController5 : MonoBehaviour {
+
+	public BoosterAnimController5()
+	{
+	}
+	public void playBang()
+	{
+	}
+	public void destroyMe()
+	{
+		GameObject.Destroy(gameObject);
+	}
+}

@@ -1,0 +1,26 @@
+using UnityEngine;
+
+public class DontDestroyOnLoad : MonoBehaviour {
+
+	/// <summary>
+	/// Keeps this object across scene loads; subclasses hook in through awake() instead of Awake.
+	/// </summary>
+	void Awake () {    
+		DontDestroyOnLoad(gameObject as GameObject);
+		awake ();
+	}
+	
+	public virtual void awake () {
+
+	}
+
+	// Use this for initialization
+	void Start () {
+	}
+	
+	// Update is called once per frame
+	void Update () {
+	}
+
+
+}

@@ -1,0 +1,9 @@
+namespace com.valnoza.services
+{
+	abstract public class ServiceRequest : ServiceMessage
+	{
+		protected ServiceRequest()
+		{
+		}
+	}
+}

@@ -1,0 +1,9 @@
+namespace com.valnoza.services
+{
+	abstract public class ServiceResponse : ServiceMessage
+	{
+		protected ServiceResponse()
+		{
+		}
+	}
+}
