@@ -75,7 +75,7 @@ public class BossTile : MultiTile
 		
 		if (_AttackTurnCounter % _BossEntry.AttackEveryNTurns == 0)
 		{
-			_Graphics.currentAnim.changeState( TileAnim.STATE_BOSS_TELEGRAPH );
+			_Graphics.currentAnim.changeState( TileAnimBase.STATE_BOSS_TELEGRAPH );
 			AudioManager.sendBossTrigger("attack");
 			_Abilities.apply();
 			return true;
@@ -93,7 +93,7 @@ public class BossTile : MultiTile
 	
 	public override void reduceHealth( Chain chain, int type, int amount )
 	{
-		_Graphics.currentAnim.changeState( TileAnim.STATE_BOSS_TAKE_DAMAGE );
+		_Graphics.currentAnim.changeState( TileAnimBase.STATE_BOSS_TAKE_DAMAGE );
 		_DamagedThisRound = true;
 		AudioManager.sendBossTrigger("damaged");
 		

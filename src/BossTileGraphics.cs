@@ -39,8 +39,8 @@ public class BossTileGraphics : TileGraphics
 		
 		_CurrentAnim = animPrefab.AddComponent<BossTileAnim>();
 		_CurrentAnim.init();
-		_CurrentAnim.changeState( TileAnim.STATE_REGULAR_IDLE );
-		_CurrentAnim.changeState( TileAnim.STATE_STILL);
+		_CurrentAnim.changeState( TileAnimBase.STATE_REGULAR_IDLE );
+		_CurrentAnim.changeState( TileAnimBase.STATE_STILL);
 	}
 	
 	protected override void initGraphics()
@@ -63,11 +63,11 @@ public class BossTileGraphics : TileGraphics
 				int healthPrc = _Tile.getHealthPrc();
 				if( healthPrc < 25 )
 				{
-					_CurrentAnim.changeState( TileAnim.STATE_BOSS_IDLE_DAMAGED );
+					_CurrentAnim.changeState( TileAnimBase.STATE_BOSS_IDLE_DAMAGED );
 				}
 				else if( healthPrc < 50 )
 				{
-					_CurrentAnim.changeState( TileAnim.STATE_BOSS_IDLE );
+					_CurrentAnim.changeState( TileAnimBase.STATE_BOSS_IDLE );
 				}
 				else
 				{
@@ -75,11 +75,11 @@ public class BossTileGraphics : TileGraphics
 					// of 99, just under half.
 					if( UnityEngine.Random.Range( 1, 100 ) > 50 )
 					{
-						_CurrentAnim.changeState( TileAnim.STATE_REGULAR_IDLE );
+						_CurrentAnim.changeState( TileAnimBase.STATE_REGULAR_IDLE );
 					}
 					else
 					{
-						_CurrentAnim.changeState( TileAnim.STATE_BOSS_FLOP );
+						_CurrentAnim.changeState( TileAnimBase.STATE_BOSS_FLOP );
 					}
 					AudioManager.sendBossTrigger("idle");
 				}

@@ -1,10 +1,6 @@
 using UnityEngine;
 
 using com.valnoza;
-using com.valnoza.events;
-using com.valnoza.grid.score;
-using com.valnoza.grid.score.config;
-using CustomUtils;
 
 public struct BuyHandler
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using SinMoGoSDK;
 
 /// <summary>
 /// A QA overlay. Awake disables the object outside debug builds.

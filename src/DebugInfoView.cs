@@ -1,5 +1,4 @@
 using UnityEngine;
-using com.obbebex.tools;
 
 /// <summary>
 /// Debug-build banner showing resolution, DPI, asset profile and language on every scene except

@@ -1,5 +1,4 @@
 using UnityEngine;
-using com.obbebex.tools;
 using com.valnoza.config.generated;
 
 /// <summary>

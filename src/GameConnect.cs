@@ -1838,7 +1838,7 @@ public class GameConnect : GameBase
                 Tile last = this._CurrentChain.getLastTile();
                 if (chorus)
                 {
-                    Achievements.instance.accumulateBy("DO_CHORUS");
+                    Achievements.instance.accumulateBy("DO_CHORUS", null, 1);
 
                     if (!TutorialManager.delayChorusSFX())
                     {

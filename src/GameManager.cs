@@ -2,14 +2,6 @@ using UnityEngine;
 using System;
 
 using com.valnoza;
-using com.valnoza.events;
-using com.valnoza.grid;
-using com.valnoza.grid.score;
-using com.valnoza.grid.score.config;
-using com.valnoza.misc;
-using com.valnoza.objective;
-using CustomUtils;
-using com.valnoza.user;
 using com.valnoza.config.generated;
 using com.valnoza.services;
 using com.valnoza.services.account;

@@ -3,13 +3,11 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using com.valnoza.GameLogic;
 using com.valnoza.services;
 using com.valnoza.services.account;
 
 using ObjectPool = SetupPooling.ObjectPool;
 using SimpleJSON;
-using unibill;
 
 public class GeneralManager : EventDispatcher
 {
@@ -1263,7 +1261,7 @@ public class GeneralManager : EventDispatcher
 		}
 		
 		
-		objectToSendTo.SendMessage(functionName, new BaseEvent());
+		objectToSendTo.SendMessage(functionName, new BaseEvent(functionName));
 	}
 	
 	public void xCodeSimulateButtonClick(string buttonName)

@@ -24,7 +24,7 @@ public class GridCellBGGraphic : MonoBehaviour
     #endregion
 
     // Changes the graphics.
-    public void setType(int type, bool temporary)
+    public void setType(int type, bool temporary = false)
 	{
         _Temporary = temporary;
         if (temporary)

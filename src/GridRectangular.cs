@@ -165,7 +165,7 @@ public class GridRectangular : GridBase
 						throw new System.MissingFieldException(" there was a boss tile in the level "+level.levelId+" but no boss in the objectives ");
 					}
 
-					BossTileGraphics graphics = Instantiate(GameModeAssets.get().bossPrefab) as BossTileGraphics;
+					BossTileGraphics graphics = UnityEngine.Object.Instantiate(GameModeAssets.get().bossPrefab) as BossTileGraphics;
 					graphics.name="Boss";
 					graphics.transform.parent = _GridParent;
 
@@ -188,7 +188,7 @@ public class GridRectangular : GridBase
 						throw new System.MissingFieldException(" there was a super grumpy tile in the level "+level.levelId+" but no super grumpy in the objectives ");
 					}
 					
-					SuperGrumpyTileGraphics graphics = Instantiate(GameModeAssets.get().superGrumpyPrefab) as SuperGrumpyTileGraphics;
+					SuperGrumpyTileGraphics graphics = UnityEngine.Object.Instantiate(GameModeAssets.get().superGrumpyPrefab) as SuperGrumpyTileGraphics;
 					graphics.name="Boss";
 					graphics.transform.parent = _GridParent;
 					
@@ -200,7 +200,7 @@ public class GridRectangular : GridBase
 				}
 				else if((desc._Special & TileBase.SPECIAL_BITS_TOTEM) == TileBase.SPECIAL_BITS_TOTEM)
 				{
-					TotemTileGraphics tg = Instantiate(GameModeAssets.get().totemPrefab) as TotemTileGraphics;
+					TotemTileGraphics tg = UnityEngine.Object.Instantiate(GameModeAssets.get().totemPrefab) as TotemTileGraphics;
 					tg.name="Totem";
 					tg.transform.parent = _GridParent;
 

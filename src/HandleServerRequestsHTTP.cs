@@ -5,7 +5,6 @@ using System.Collections.Generic;
 
 using com.valnoza.services.account;
 using com.valnoza.services;
-using Flurry;
 using SimpleJSON;
 
 /* Notes:
@@ -377,7 +376,7 @@ public class HandleServerRequestsHTTP : MonoBehaviour
                 case 104:
                     rspn = GetServerTimeResponse.ParseJson(jsonObj);
                     break;
-			    case 23:
+			    case 24:
                     rspn = ValidateAndTrackPaymentResponse.ParseJson(jsonObj);
 			        break;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using OHSnap;
 using com.valnoza.config.generated;
 
 public class Harp : ConsumableItem

@@ -1,10 +1,7 @@
 using UnityEngine;
-using com.ootii.Messages;
 using System.Linq;
-using com.selrinex.mobile.usability;
 using System.Collections.Generic;
 using com.valnoza.config.generated;
-using Integrations;
 
 public class InGameView : MonoBehaviour
 {
@@ -560,7 +557,7 @@ public class InGameView : MonoBehaviour
 						if (button != null && (tempVal & colorArray) > 0)
 						{
 							button.setSpriteWithTile(tempVal);
-							button.setVisibility(!TutorialManager.hideObjectives());
+							button.setVisibility(!TutorialManager.hideObjectives(), !TutorialManager.hideObjectives());
 							i++;
 						}
 					}

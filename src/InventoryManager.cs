@@ -3,9 +3,6 @@ using System;
 using System.Collections.Generic;
 
 using com.valnoza.config.generated;
-using com.valnoza.events;
-using com.valnoza.user;
-using CustomUtils;
 
 
 /// <summary>

@@ -100,7 +100,7 @@ public class Level
 			case SCORE:
 				return -2;
             default:
-                TileColorEntry entry = Config.Instance.TileColorsManager.FindById(objectiveConfigName);
+                TileColorsEntry entry = Config.Instance.TileColorsManager.FindById(objectiveConfigName);
                 return entry.Bits;
         }
     }

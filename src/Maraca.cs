@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using com.valnoza.config.generated;
-using OHSnap;
 
 class Maraca : ConsumableItem
 {

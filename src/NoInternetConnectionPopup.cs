@@ -1,5 +1,4 @@
 using UnityEngine;
-using EventDispatcher;
 
 /// <summary>
 /// Dialog with up to three buttons; any button, title or description whose text is null is hidden.

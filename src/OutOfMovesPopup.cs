@@ -1,6 +1,5 @@
 using System.Linq;
 using UnityEngine;
-using EventDispatcher;
 using System.Collections.Generic;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using com.valnoza.events;
 using System.Collections.Generic;
 
 /// <summary>

@@ -54,7 +54,7 @@ public class ProgressRewardPopup : PopupBase
     protected override void start()
     {
         _ThankYouButton = transform.Find("MiddleButton").GetComponent<InteractiveObject>();
-        _ThankYouButton.addEventListener(B_E.ON_CLICK, close);
+        _ThankYouButton.addEventListener(InteractiveEvent.ON_CLICK, close);
 
         base.start();
 
@@ -205,15 +205,15 @@ public class ProgressRewardPopup : PopupBase
             // longer valid for another setReward-free showing.
             while (_Tier1 -->0)
             {
-                CRM.sendEvent(CRMConstants.EVENT_NAME_REWARD, CRMConstants.TYPE_PROGRESS, null, CRMConstants.VALUE_STARS_10, REWARD_1.ToString());
+                CRM.sendEvent(CRM.CATEGORY_REWARD, CRM.TYPE_REWARD_PROGRESS, null, CRM.NAME_10_STARS, REWARD_1.ToString());
             }
             while (_Tier2 -- > 0)
             {
-                CRM.sendEvent(CRMConstants.EVENT_NAME_REWARD, CRMConstants.TYPE_PROGRESS, null, CRMConstants.VALUE_STARS_25, REWARD_2.ToString());
+                CRM.sendEvent(CRM.CATEGORY_REWARD, CRM.TYPE_REWARD_PROGRESS, null, CRM.NAME_25_STARS, REWARD_2.ToString());
             }
             while (_Boss-- > 0)
             {
-                CRM.sendEvent(CRMConstants.EVENT_NAME_REWARD, CRMConstants.TYPE_PROGRESS, null, CRMConstants.VALUE_BOSS, REWARD_BOSS.ToString());
+                CRM.sendEvent(CRM.CATEGORY_REWARD, CRM.TYPE_REWARD_PROGRESS, null, CRM.NAME_BOSS, REWARD_BOSS.ToString());
             }
 
             SoftCurrencyManager.creditBalance(_TotalRewardsNet);

@@ -46,7 +46,7 @@ public class RoadBlockPopup : PopupBase
 		Debug.Log ("start BLOCK");
 		
 		_BuyButton = new TextButton ("RoadBlockPopup.UnlockForGold",string.Empty,false);
-		_BuyButton.interactiveObject.addEventListener (B_E.ON_CLICK, buyHandler);
+		_BuyButton.interactiveObject.addEventListener (InteractiveEvent.ON_CLICK, buyHandler);
 		// The price shown comes from the same tuning value that buyHandler debits, so the label
 		// and the charge match.
 		_BuyButton.text = TextManager.Instance.getText (Collectible.ID_TID_UNLOCK_FOR, new string[]{ Config.Instance.TuningManager.All [0].RoadBlockCoinPrice.ToString ()});
@@ -65,11 +65,11 @@ public class RoadBlockPopup : PopupBase
 		if (FacebookConnectHandler.hasActiveSession) {
 			_AskFriendsButton = new TextButton ("RoadBlockPopup.AskFriendsButton", Collectible.ID_TID_FB_ASK);
 			_AskFriendsButton.interactiveObject.removeAllEventListeners ();
-			_AskFriendsButton.interactiveObject.addEventListener (B_E.ON_CLICK, facebookAskClicked);
+			_AskFriendsButton.interactiveObject.addEventListener (InteractiveEvent.ON_CLICK, facebookAskClicked);
 		} else {
 			_FacebookConnectButton = new FacebookButton ("RoadBlockPopup.AskFriendsButton", false);
 			_FacebookConnectButton.interactiveObject.removeAllEventListeners ();
-			_FacebookConnectButton.interactiveObject.addEventListener (B_E.ON_CLICK, facebookConnectClicked);
+			_FacebookConnectButton.interactiveObject.addEventListener (InteractiveEvent.ON_CLICK, facebookConnectClicked);
 		}
 
 	}
@@ -253,7 +253,7 @@ public class RoadBlockPopup : PopupBase
 	{
 		// Logs the level before the one about to start. The popup closes on success and on error
 		// alike.
-		CRM.sendEvent (CRMConstants.EVENT_NAME_GAMEPLAY, CRMConstants.TYPE_PAYWALL, null, CRMConstants.VALUE_PAYWALL_INVITED, null, (GeneralManager.instance.levelIDToStart-1).ToString () );
+		CRM.sendEvent (CRM.CATEGORY_GAMEPLAY, CRM.TYPE_PAYWALL, null, CRM.NAME_PAYWALL_INVITED, null, (GeneralManager.instance.levelIDToStart-1).ToString () );
         closePopup();
 	}
 

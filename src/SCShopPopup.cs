@@ -49,7 +49,7 @@ public class SCShopPopup : PopupBase
                 if (item != null)
                 {
                     shopItem.interactiveObject.id = i;
-                    shopItem.interactiveObject.addEventListener(B_E.ON_CLICK, buyClickHandler);
+                    shopItem.interactiveObject.addEventListener(InteractiveEvent.ON_CLICK, buyClickHandler);
                     shopItem.setSCItem(item);
                     addButton(shopItem.interactiveObject.gameObject, true);
                 }
@@ -170,7 +170,7 @@ public class SCShopPopup : PopupBase
     {
         // Coins are credited before gold is debited. The debit result is not checked here; the
         // balance check happened when the item was clicked.
-        CRM.sendEvent("coins_purchase", CRMConstants.TYPE_SOFT_CURRENCY, null, "bundle_" + _GoingToBuyItem.Id, _GoingToBuyItem.GoldPrice.ToString());
+        CRM.sendEvent("coins_purchase", CRM.TYPE_SOFT_CURRENCY, null, "bundle_" + _GoingToBuyItem.Id, _GoingToBuyItem.GoldPrice.ToString());
         SoftCurrencyManager.creditBalance(_GoingToBuyItem.Amount);
         Payments.DebitBalance(Payments.currencyGoldIdentifier, _GoingToBuyItem.GoldPrice);
         _GoingToBuyItem = null;

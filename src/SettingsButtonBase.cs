@@ -1,4 +1,3 @@
-using song;
 using UnityEngine;
 using com.valnoza.config.generated;
 using com.valnoza.services;

@@ -1,4 +1,3 @@
-using song;
 using UnityEngine;
 
 using Facebook.MiniJSON;

@@ -367,7 +367,7 @@ public class SettingsPopup : PopupBase
 			"UI_char_host_sad_01",
 			TextManager.Instance.getText("TID_OK"),
 			TextManager.Instance.getText("TID_CANCEL"),
-			toMapFromGame);
+			toMapFromGame, null);
 		
 		CRM.sendEvent ("gameplay", "in_game",null,"map_pressed",null,null,null);
 	}

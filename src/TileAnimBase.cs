@@ -77,6 +77,16 @@ TileAnimBase
     STATE_FLEA_REMOVE =
     19;
 
+    // The boss animator's state names from when this class was TileAnim, as used by BossTileAnim.
+    public const int
+    STATE_STILL = STATE_STATIC,
+    STATE_REGULAR_IDLE = STATE_IDLE,
+    STATE_BOSS_TAKE_DAMAGE = STATE_BOSS_DAMAGE,
+    STATE_BOSS_TELEGRAPH = STATE_BOSS_ATTACK,
+    STATE_BOSS_IDLE_DAMAGED = STATE_BOSS_IDLE_DAMAGED_1,
+    STATE_BOSS_IDLE = STATE_BOSS_IDLE_2,
+    STATE_BOSS_FLOP = 20;
+
     protected
     int
     _State;

@@ -46,6 +46,9 @@ public class TutorialManager
 	/// <summary>
 	/// All bits OR-ed together; for example, 1|2|4|8|16|32|64 gives 127.
 	/// </summary>
+	// The world-map lesson is the hearts lesson that the map's heart popup shows.
+	public enum TutorialModuleType { SEEN_WORLDMAP = LOCATION_HEART_POPUP }
+
 	public const int LOCATION_ALL = LOCATION_PREGAME_POPUP | LOCATION_HEART_POPUP | LOCATION_LEVEL_INIT | LOCATION_READY_TO_PLAY | LOCATION_GRANDE_FINALE | LOCATION_CHORUS | LOCATION_SUPERIFY;
 	 
 	public static TutorialManager _Instance;
@@ -502,7 +505,7 @@ public class TutorialManager
 		return (i == 4 || i == 24 || i == 42);
 	}
 
-	public static bool pauseGame(int state)
+	public static bool pauseGame(int state = 0)
 	{
 		// A finished module still decides pausing; TutorialGrandeFinale ends on step 3 and so
 		// returns false then.

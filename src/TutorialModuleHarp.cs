@@ -1,5 +1,4 @@
 using UnityEngine;
-using Tactile;
 
 /// <summary>
 /// Harp booster tutorial. The booster button is highlighted, then the middle button, then the

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Tactile;
 
 /// <summary>
 /// Hearts tutorial. It points at the refill timer and then at the buy button, and it is shown once

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Tactile;
 
 /// <summary>
 /// First-level tutorial. It teaches a diagonal chain of three, then the objectives panel, then a

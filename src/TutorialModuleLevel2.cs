@@ -1,5 +1,4 @@
 using UnityEngine;
-using Tactile;
 
 /// <summary>
 /// Objectives tutorial. It runs in two parts, and the second part waits for a wrong-colour collect.

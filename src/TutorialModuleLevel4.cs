@@ -1,5 +1,4 @@
 using UnityEngine;
-using Tactile;
 
 /// <summary>
 /// This tutorial shows the moves counter and required count once, then saves.

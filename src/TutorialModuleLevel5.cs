@@ -1,5 +1,4 @@
 using UnityEngine;
-using Tactile;
 
 /// <summary>
 /// Super monster tutorial. Completion is also written to prefs and the level gate is cleared.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Tactile;
 
 /// <summary>
 /// Two-chain tutorial. Each chain of three is highlighted in turn under a corner mask turned by the

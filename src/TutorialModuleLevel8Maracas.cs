@@ -1,5 +1,4 @@
 using UnityEngine;
-using Tactile;
 
 public class TutorialModuleLevel8Maracas : TutorialModuleConsuBase
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Tactile;
 
 /// <summary>
 /// Magic dust tutorial. A board strip is masked and shown with text, and OK closes it.

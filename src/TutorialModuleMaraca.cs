@@ -1,5 +1,4 @@
 using UnityEngine;
-using Tactile;
 
 /// <summary>
 /// Maraca booster tutorial. Its flow matches the harp one, but here step 6 hides the instructor and

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Tactile;
 
 /// <summary>
 /// Base for pre-game booster tutorials. Step 1 shows the booster slot, step 3 the buy button, step

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Tactile;
 
 /// <summary>
 /// Sleepee tutorial. Two chains of three are taught in turn and each turn change moves one step on.

@@ -17,8 +17,8 @@ public class TutorialModuleTrumpetCleanser : TutorialModuleConsuBase
         switch (_Step)
         {
             case 1:
-                disableTilesExcept();
-                maskTiles(0, 0);
+                disableTilesExcept(null);
+                maskTiles(0, 0, 0, 0, 0, 1);
                 break;
 
             case 2:
@@ -31,19 +31,19 @@ public class TutorialModuleTrumpetCleanser : TutorialModuleConsuBase
                 hideHighlights(0f);
                 center = GameObject.Find("MiddleButton").transform.position;
                 maskPosition(center.x, center.y, 0f, 800, 300);
-                arrowHighlight(center);
+                arrowHighlight(center, 0, true);
                 break;
 
             case 4:
-                disableTilesExcept();
+                disableTilesExcept(null);
 
                 hideArrow();
                 hideHighlights(0f);
-                maskTiles(0, 0);
+                maskTiles(0, 0, 0, 0, 0, 1);
                 break;
 
             case 5:
-                disableTilesExcept();
+                disableTilesExcept(null);
 
                 center = GameObject.Find("BoosterButton5").transform.position;
                 maskPosition(center.x, center.y, 0f, 300, 300);

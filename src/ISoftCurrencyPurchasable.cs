@@ -1,0 +1,7 @@
+/// <summary>
+/// Anything priced in soft (silver) currency.
+/// </summary>
+public interface ISoftCurrencyPurchasable
+{
+	int getSoftPrice();
+}

@@ -1,0 +1,12 @@
+namespace com.valnoza.config.generated
+{
+    public class BossAbilityTypesEntry
+    {
+        public BossAbilityTypesEntry(string id)
+        {
+            this.Id = id;
+        }
+
+        public string Id { get; set; }
+    }
+}

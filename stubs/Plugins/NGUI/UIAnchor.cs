@@ -1,0 +1,14 @@
+// Stands in for NGUI's UIAnchor: keeps the side, offsets, camera and container (does not move its transform).
+using UnityEngine;
+
+public class UIAnchor : MonoBehaviour
+{
+    public enum Side { BottomLeft, Left, TopLeft, Top, Right, BottomRight, Bottom, Center }
+
+    public Camera uiCamera;
+    public GameObject container;
+    public Side side = Side.Center;
+    public bool runOnlyOnce = true;
+    public Vector2 relativeOffset = Vector2.zero;
+    public Vector2 pixelOffset = Vector2.zero;
+}

@@ -1,0 +1,13 @@
+// Stands in for Unity's Bounds: an axis-aligned box given by centre and size.
+namespace UnityEngine
+{
+    public struct Bounds
+    {
+        public Vector3 center { get; set; }
+        public Vector3 size { get; set; }
+        public Bounds(Vector3 center, Vector3 size) : this() { this.center = center; this.size = size; }
+
+        public Vector3 min { get { return center - size * 0.5f; } }
+        public Vector3 max { get { return center + size * 0.5f; } }
+    }
+}
