@@ -15,8 +15,7 @@ public static class Player
             else if (args[i] == "--seed" && i + 1 < args.Length) EngineHost.RandomSeed = int.Parse(args[++i]);
             else { System.Console.Error.WriteLine("usage: Player.exe [--prefs FILE] [--debug] [--seed N] < commands"); return 2; }
         }
-        EngineHost.Reset();
-        EngineHost.LoadScene("Loader");
+        Boot();
         string line;
         while (!EngineHost.IsQuitting && (line = System.Console.ReadLine()) != null)
         {
@@ -25,6 +24,13 @@ public static class Player
         }
         EngineHost.Reset();
         return 0;
+    }
+
+    // A fresh world with the first scene loaded, as the Unity player starts.
+    public static void Boot()
+    {
+        EngineHost.Reset();
+        EngineHost.LoadScene("Loader");
     }
 
     // Runs one command: frames N | click NAME | drag x,y x,y ... | key K | show [TEXT] | quit.
