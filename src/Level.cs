@@ -242,7 +242,7 @@ public class Level
     
     /// <summary>
     /// Fills both objective maps with the same values. objectives is what callers may change during
-    /// play; originalObjectives keeps the starting targets. The bits of every objective are ORed
+    /// play; originalObjectives keeps the starting targets. The bits of every tile objective are ORed
     /// into _ObjectiveBits.
     /// </summary>
     void parseObjectives()
@@ -270,7 +270,8 @@ public class Level
 					value = _LevelInfo.ObjectiveValues[i];
 				}
 				
-				_ObjectiveBits |= type;
+				// SCORE (-2) is no tile bit: ORing it in would set every bit but the first.
+				if (type > 0) _ObjectiveBits |= type;
 				// Dictionary.Add throws on a repeated type, so each objective type may appear only
 				// once per level.
 				_Objectives.Add( type, value );
