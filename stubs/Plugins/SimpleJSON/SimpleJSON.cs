@@ -78,27 +78,7 @@ namespace SimpleJSON
         /// What a container stores for an assigned value: null and placeholders become JSON null.
         internal static JSONNode Stored(JSONNode n) { return IsNothing(n) ? new JSONData("null", false) : n; }
 
-        internal static void WriteString(StringBuilder sb, string s)
-        {
-            sb.Append('"');
-            foreach (char c in s)
-            {
-                switch (c)
-                {
-                    case '"': sb.Append("\\\""); break;
-                    case '\\': sb.Append("\\\\"); break;
-                    case '\n': sb.Append("\\n"); break;
-                    case '\r': sb.Append("\\r"); break;
-                    case '\t': sb.Append("\\t"); break;
-                    case '\b': sb.Append("\\b"); break;
-                    case '\f': sb.Append("\\f"); break;
-                    default:
-                        if (c < ' ') sb.Append("\\u").Append(((int)c).ToString("x4")); else sb.Append(c);
-                        break;
-                }
-            }
-            sb.Append('"');
-        }
+        internal static void WriteString(StringBuilder sb, string s) { MiniJSON.JsonText.Quote(sb, s); }
     }
 
     /// An object: keys keep the order in which they were first set.
@@ -229,115 +209,32 @@ namespace SimpleJSON
         internal override void Write(StringBuilder sb) { if (_Made != null) _Made.Write(sb); }
     }
 
-    internal sealed class JSONParser
+    /// Builds nodes from what the shared JSON reader (MiniJSON.JsonText) reads.
+    internal static class JSONParser
     {
-        readonly string _S;
-        int _I;
-
-        JSONParser(string s) { _S = s; }
-
         internal static JSONNode Parse(string text)
         {
-            if (string.IsNullOrEmpty(text)) return null;
-            var p = new JSONParser(text);
-            try
+            object v = MiniJSON.JsonText.Read(text);
+            return v == null ? null : Node(v);
+        }
+
+        static JSONNode Node(object v)
+        {
+            var dict = v as Dictionary<string, object>;
+            if (dict != null)
             {
-                p.Skip();
-                if (p._I >= text.Length) return null;
-                JSONNode n = p.ReadValue();
-                p.Skip();
-                return p._I == text.Length ? n : null;
-            }
-            catch (FormatException) { return null; }
-        }
-
-        void Skip() { while (_I < _S.Length && char.IsWhiteSpace(_S[_I])) _I++; }
-
-        char Next()
-        {
-            Skip();
-            if (_I >= _S.Length) throw new FormatException("JSON ends early");
-            return _S[_I];
-        }
-
-        void Expect(char c)
-        {
-            if (Next() != c) throw new FormatException("JSON: '" + c + "' expected at " + _I);
-            _I++;
-        }
-
-        JSONNode ReadValue()
-        {
-            char c = Next();
-            if (c == '{')
-            {
-                _I++;
                 var o = new JSONClass();
-                if (Next() == '}') { _I++; return o; }
-                while (true)
-                {
-                    if (Next() != '"') throw new FormatException("JSON: key expected at " + _I);
-                    string key = ReadString();
-                    Expect(':');
-                    o[key] = ReadValue();
-                    if (Next() == ',') { _I++; continue; }
-                    Expect('}');
-                    return o;
-                }
+                foreach (KeyValuePair<string, object> e in dict) o[e.Key] = Node(e.Value);
+                return o;
             }
-            if (c == '[')
+            var list = v as List<object>;
+            if (list != null)
             {
-                _I++;
                 var a = new JSONArray();
-                if (Next() == ']') { _I++; return a; }
-                while (true)
-                {
-                    a.Add(ReadValue());
-                    if (Next() == ',') { _I++; continue; }
-                    Expect(']');
-                    return a;
-                }
+                foreach (object e in list) a.Add(Node(e));
+                return a;
             }
-            if (c == '"') return new JSONData(ReadString(), true);
-            int start = _I;
-            while (_I < _S.Length && (char.IsLetterOrDigit(_S[_I]) || _S[_I] == '-' || _S[_I] == '+' || _S[_I] == '.')) _I++;
-            string tok = _S.Substring(start, _I - start);
-            double d;
-            if (tok == "true" || tok == "false" || tok == "null" ||
-                (tok.Length > 0 && double.TryParse(tok, NumberStyles.Float, CultureInfo.InvariantCulture, out d)))
-                return new JSONData(tok, false);
-            throw new FormatException("JSON: unexpected '" + c + "' at " + start);
-        }
-
-        string ReadString()
-        {
-            _I++;
-            var sb = new StringBuilder();
-            while (true)
-            {
-                if (_I >= _S.Length) throw new FormatException("JSON: unterminated string");
-                char c = _S[_I++];
-                if (c == '"') return sb.ToString();
-                if (c != '\\') { sb.Append(c); continue; }
-                if (_I >= _S.Length) throw new FormatException("JSON: unterminated string");
-                char e = _S[_I++];
-                switch (e)
-                {
-                    case 'n': sb.Append('\n'); break;
-                    case 'r': sb.Append('\r'); break;
-                    case 't': sb.Append('\t'); break;
-                    case 'b': sb.Append('\b'); break;
-                    case 'f': sb.Append('\f'); break;
-                    case 'u':
-                        int code;
-                        if (_I + 4 > _S.Length || !int.TryParse(_S.Substring(_I, 4), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out code))
-                            throw new FormatException("JSON: bad \\u escape at " + _I);
-                        sb.Append((char)code);
-                        _I += 4;
-                        break;
-                    default: sb.Append(e); break;
-                }
-            }
+            return v is string ? new JSONData((string)v, true) : new JSONData(MiniJSON.JsonText.Write(v), false);
         }
     }
 
