@@ -33,7 +33,7 @@ public static class Player
         EngineHost.LoadScene("Loader");
     }
 
-    // Runs one command: frames N | click NAME | drag x,y x,y ... | key K | show [TEXT] | quit.
+    // Runs one command: frames N | click NAME | drag x,y x,y ... | key K | gui LABEL | pause | resume | show [TEXT] | quit.
     public static void Run(string command)
     {
         if (command.Length == 0 || command.StartsWith("#")) return;
@@ -65,6 +65,15 @@ public static class Player
             case "key":
                 EngineHost.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest, true));
                 EngineHost.RunFrames(2);
+                break;
+            case "gui":
+                EngineHost.PressGuiButton(rest);
+                EngineHost.Step();
+                break;
+            case "pause":
+            case "resume":
+                EngineHost.Pause(verb == "pause");
+                EngineHost.Step();
                 break;
             case "show":
                 Show(rest);

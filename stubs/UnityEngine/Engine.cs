@@ -99,23 +99,36 @@ namespace UnityEngine
 
         // Brings the life cycle in line with the object's active state: Awake/OnEnable when it
         // becomes active in the hierarchy, OnDisable (and its coroutines stop) when it stops being so.
-        internal static void Refresh(GameObject go)
+        // As in Unity, the whole tree (all the given roots) is active before the first Awake runs.
+        internal static void Refresh(params GameObject[] roots)
+        {
+            var changed = new List<KeyValuePair<GameObject, bool>>();
+            foreach (GameObject r in roots) Mark(r, changed);
+            foreach (var kv in changed)
+            {
+                GameObject go = kv.Key;
+                bool now = kv.Value;
+                foreach (Component c in go.components.ToArray())
+                {
+                    if (!(c is MonoBehaviour mb) || mb.destroyed || go.activeCached != now) continue;
+                    if (now) Activate(mb);
+                    else
+                    {
+                        foreach (Coroutine co in coroutines) if (co.owner == (object)mb) co.done = true;
+                        if (mb.enabledActive) { mb.enabledActive = false; Send(mb, "OnDisable"); }
+                    }
+                }
+            }
+        }
+
+        static void Mark(GameObject go, List<KeyValuePair<GameObject, bool>> changed)
         {
             Transform p = go.tr.parentTr;
             bool now = go.alive && !go.destroyed && go.selfActive && (p == null || p.go.activeCached);
             if (now == go.activeCached) return;
             go.activeCached = now;
-            foreach (Component c in go.components.ToArray())
-            {
-                if (!(c is MonoBehaviour mb) || mb.destroyed || go.activeCached != now) continue;
-                if (now) Activate(mb);
-                else
-                {
-                    foreach (Coroutine co in coroutines) if (co.owner == (object)mb) co.done = true;
-                    if (mb.enabledActive) { mb.enabledActive = false; Send(mb, "OnDisable"); }
-                }
-            }
-            foreach (Transform child in go.tr.children.ToArray()) Refresh(child.go);
+            changed.Add(new KeyValuePair<GameObject, bool>(go, now));
+            foreach (Transform child in go.tr.children.ToArray()) Mark(child.go, changed);
         }
 
         // Makes a template tree part of the live world; Refresh then wakes the active objects.
@@ -152,6 +165,7 @@ namespace UnityEngine
             RunCoroutines();
             Each("LateUpdate");
             Each("OnGUI");
+            GUI.pressed = null;
             if (quitRequested && !quitting) { quitting = true; Broadcast("OnApplicationQuit"); }
             ProcessDestroys();
             PlayerPrefs.Flush();
@@ -307,7 +321,7 @@ namespace UnityEngine
             Application.loadedLevelName = name;
             List<GameObject> roots = ViewReader.ReadScene(name);
             foreach (GameObject r in roots) MakeAlive(r);
-            foreach (GameObject r in roots) Refresh(r);
+            Refresh(roots.ToArray());
             if (notify) Broadcast("OnLevelWasLoaded", ViewReader.SceneIndex(name), true);
         }
 

@@ -51,6 +51,7 @@ namespace UnityEngine
             Application.Reset();
             Screen.Reset();
             Random.Reset();
+            GUI.pressed = null;
             Errors.Clear();
         }
 
@@ -111,6 +112,9 @@ namespace UnityEngine
             SendMessage(target, "OnPress", false);
             SendMessage(target, "OnClick");
         }
+
+        // A tap on the OnGUI button with this label, in the next frame's OnGUI pass.
+        public static void PressGuiButton(string label) { GUI.pressed = label; }
 
         // The app goes to the background (true) or comes back (false): OnApplicationPause and OnApplicationFocus.
         public static void Pause(bool paused)

@@ -5,7 +5,9 @@ namespace UnityEngine
     {
         public static Color color { get; set; } = Color.white;
         public static GUISkin skin { get; } = new GUISkin();
-        public static bool Button(Rect position, string text) { return false; }
+        // The label of the button the host presses in the next OnGUI pass (EngineHost.PressGuiButton).
+        internal static string pressed;
+        public static bool Button(Rect position, string text) { return text == pressed; }
         public static void Box(Rect position, string text) { }
         public static void Box(Rect position, GUIContent content, GUIStyle style) { }
         public static void DrawTexture(Rect position, Texture image) { }
