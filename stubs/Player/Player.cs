@@ -57,10 +57,10 @@ public static class Player
                 {
                     Vector2 p = ParsePoint(points[i]);
                     if (i == 0) EngineHost.TouchBegin(p.x, p.y);
-                    if (i > 0 && i < points.Length - 1) EngineHost.TouchMove(p.x, p.y);
+                    if (i > 0) EngineHost.TouchMove(p.x, p.y); // the finger reaches the last point, then lifts there
                     if (i == points.Length - 1) EngineHost.TouchEnd(p.x, p.y);
                 }
-                EngineHost.RunFrames(Math.Max(points.Length, 2) + 1);
+                EngineHost.RunFrames(points.Length + 2);
                 break;
             case "key":
                 EngineHost.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest, true));
@@ -93,8 +93,8 @@ public static class Player
         return new Vector2(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture));
     }
 
-    // The stand-in's screen: each active object (whose path contains the filter) with its screen
-    // position, label text and sprite name.
+    // The stand-in's screen: each active object not scaled to nothing (whose path contains the
+    // filter) with its screen position, label text and sprite name.
     static void Show(string filter)
     {
         System.Console.WriteLine("scene " + Application.loadedLevelName);
@@ -103,8 +103,13 @@ public static class Player
             if (!go.activeInHierarchy) continue;
             string path = go.name;
             Transform root = go.transform;
-            for (; root.parent != null; root = root.parent) path = root.parent.name + "/" + path;
-            if (filter.Length > 0 && path.IndexOf(filter, StringComparison.OrdinalIgnoreCase) < 0) continue;
+            bool shrunk = root.localScale.x == 0 || root.localScale.y == 0;
+            for (; root.parent != null; root = root.parent)
+            {
+                path = root.parent.name + "/" + path;
+                shrunk |= root.parent.localScale.x == 0 || root.parent.localScale.y == 0;
+            }
+            if (shrunk || filter.Length > 0 && path.IndexOf(filter, StringComparison.OrdinalIgnoreCase) < 0) continue;
             Camera camera = root.GetComponentInChildren<Camera>() ?? Camera.main;
             string line = path;
             if (camera != null)

@@ -43,8 +43,9 @@ namespace UnityEngine
             {
                 if (value == null) value = null;
                 if (value == parentTr) return;
+                // As in Unity, making an object a child of itself (PopupBase does) or of its own child does nothing.
                 for (Transform t = value; t != null; t = t.parentTr)
-                    if (t == (object)this) { Debug.LogError("Cannot make '" + name + "' a child of itself or of its own child."); return; }
+                    if (t == (object)this) return;
                 Vector3 wp = position, ws = lossyScale;
                 Quaternion wr = rotation;
                 SetParentRaw(value);

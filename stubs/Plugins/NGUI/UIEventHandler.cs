@@ -11,17 +11,22 @@ public class UIEventHandler
     public UIEventHandler() { }
     public UIEventHandler(MonoBehaviour target, string methodName) { this.target = target; this.methodName = methodName; }
 
+    // The method is looked up on the target, then on the other components of its object (a view
+    // names the object, where NGUI's inspector names the component).
     public void Execute()
     {
         if (target == null || string.IsNullOrEmpty(methodName)) return;
-        for (System.Type t = target.GetType(); t != null; t = t.BaseType)
-        {
-            MethodInfo m = t.GetMethod(methodName, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly, null, System.Type.EmptyTypes, null);
-            if (m == null) continue;
-            try { m.Invoke(target, null); }
-            catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
-            return;
-        }
+        var candidates = new System.Collections.Generic.List<MonoBehaviour> { target };
+        foreach (MonoBehaviour c in target.GetComponentsInChildren<MonoBehaviour>()) if (c.gameObject == target.gameObject) candidates.Add(c);
+        foreach (MonoBehaviour c in candidates)
+            for (System.Type t = c.GetType(); t != null; t = t.BaseType)
+            {
+                MethodInfo m = t.GetMethod(methodName, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly, null, System.Type.EmptyTypes, null);
+                if (m == null) continue;
+                try { m.Invoke(c, null); }
+                catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
+                return;
+            }
         throw new System.MissingMethodException(target.GetType().Name, methodName);
     }
 
