@@ -13,7 +13,8 @@ public static class Player
             if (args[i] == "--prefs" && i + 1 < args.Length) EngineHost.PlayerPrefsPath = args[++i];
             else if (args[i] == "--debug") EngineHost.DebugBuild = true;
             else if (args[i] == "--seed" && i + 1 < args.Length) EngineHost.RandomSeed = int.Parse(args[++i]);
-            else { System.Console.Error.WriteLine("usage: Player.exe [--prefs FILE] [--debug] [--seed N] < commands"); return 2; }
+            else if (args[i] == "--online") EngineHost.InternetReachability = NetworkReachability.ReachableViaCarrierDataNetwork;
+            else { System.Console.Error.WriteLine("usage: Player.exe [--prefs FILE] [--debug] [--seed N] [--online] < commands"); return 2; }
         }
         Boot();
         string line;

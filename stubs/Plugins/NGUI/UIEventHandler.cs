@@ -1,4 +1,4 @@
-// Stands in for NGUI's EventDelegate: an inspector-style handler naming a method (no arguments) on a target.
+// Stands in for NGUI's EventDelegate: an inspector-style handler naming a method (no arguments, or only optional ones) on a target.
 using System.Reflection;
 using UnityEngine;
 
@@ -21,9 +21,11 @@ public class UIEventHandler
         foreach (MonoBehaviour c in candidates)
             for (System.Type t = c.GetType(); t != null; t = t.BaseType)
             {
-                MethodInfo m = t.GetMethod(methodName, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly, null, System.Type.EmptyTypes, null);
+                // A method whose parameters are all optional gets their defaults, as NGUI leaves unset parameters.
+                MethodInfo m = System.Array.Find(t.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly),
+                    x => x.Name == methodName && System.Array.TrueForAll(x.GetParameters(), p => p.IsOptional));
                 if (m == null) continue;
-                try { m.Invoke(c, null); }
+                try { m.Invoke(c, System.Array.ConvertAll(m.GetParameters(), p => p.DefaultValue)); }
                 catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
                 return;
             }
