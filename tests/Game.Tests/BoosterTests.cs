@@ -1,8 +1,7 @@
-using System;
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.Play;
 
 namespace Game.Tests
 {
@@ -32,25 +31,25 @@ namespace Game.Tests
         // Level 107 offers all five boosters; its board has fleas at (1,1), (3,3) and (1,4).
         static void UseEach()
         {
-            StartLevel(106, "Gold_China_Balance", 500, "maraca", 1, "harp", 1, "drums", 1, "magicDustTriangle", 1, "trumpetCleanser", 1);
+            StartLevel(106, SeenLessons, "Gold_China_Balance", 500, "maraca", 1, "harp", 1, "drums", 1, "magicDustTriangle", 1, "trumpetCleanser", 1);
             GameConnect game = GameManager.instance.game;
             GridRectangular grid = game.getGrid();
             int turns = game.turnsLeft;
 
             // Maraca: four more super pieces at once, no target asked.
-            int supers = Tiles().Count(t => t.super);
+            int supers = Pieces().Count(t => t.super);
             Use(1);
-            Assert.Equal(supers + 4, Tiles().Count(t => t.super));
+            Assert.Equal(supers + 4, Pieces().Count(t => t.super));
 
             // Harp: a tap picks the piece, Yes sets off a super chorus there that collects it and
             // the pieces in a super chorus's reach (50 points each).
             Tile harp = grid.getNonEmptyTile(1, 6);
-            int reached = 1 + Tiles().Count(t => harp.inRange(t.getX(), t.getY(), grid.getGridW(), grid.getGridH(), true));
+            int reached = 1 + Pieces().Count(t => harp.inRange(t.getX(), t.getY(), grid.getGridW(), grid.getGridH(), true));
             int score = GameScoreManager.totalScore;
             Player.Run("click BoosterButton2");
             Player.Run("frames 40");
             Assert.Equal("Sets off a super chorus blast around the monster you pick.", Text("BoosterPanel/Label"));
-            Tap(harp);
+            Chain(new[] { harp }, false);
             Assert.NotNull(Find("ConsumablePointer(Clone)"));
             Use(0, "click BoosterPanel/Yes");
             Assert.Null(Find("ConsumablePointer(Clone)"));
@@ -58,12 +57,12 @@ namespace Game.Tests
             Assert.True(GameScoreManager.totalScore >= score + reached * 50);
 
             // Drums: every plain piece of the tapped piece's colour is collected.
-            Tile drum = Tiles().First(t => t.getSpecialBits() == 0 && t.getColorBits() == TileBase.COLOR_BITS_YELLOW);
-            int yellows = Tiles().Count(t => t.getSpecialBits() == 0 && t.getColorBits() == TileBase.COLOR_BITS_YELLOW);
+            Tile drum = Pieces().First(t => t.getSpecialBits() == 0 && t.getColorBits() == TileBase.COLOR_BITS_YELLOW);
+            int yellows = Pieces().Count(t => t.getSpecialBits() == 0 && t.getColorBits() == TileBase.COLOR_BITS_YELLOW);
             int collected = GameScoreManager.collectedByType[TileBase.COLOR_BITS_YELLOW];
             Player.Run("click BoosterButton3");
             Player.Run("frames 40");
-            Tap(drum);
+            Chain(new[] { drum }, false);
             Use(0, "click BoosterPanel/Yes");
             Assert.True(GameScoreManager.collectedByType[TileBase.COLOR_BITS_YELLOW] >= collected + yellows);
 
@@ -72,16 +71,16 @@ namespace Game.Tests
             Assert.True(grid.getNonEmptyTile(1, 1).specialMatches(TileBase.SPECIAL_BITS_FLEA));
             Player.Run("click BoosterButton4");
             Player.Run("frames 40");
-            Tap(grid.getNonEmptyTile(1, 1));
+            Chain(new[] { grid.getNonEmptyTile(1, 1) }, false);
             Use(0, "click BoosterPanel/Yes");
             for (int x = 0; x <= 2; x++)
                 for (int y = 0; y <= 2; y++) Assert.Equal(TileBase.BG_BITS_MAGIC_DUST, grid.getCellBG(x, y).type);
             Assert.False(grid.getNonEmptyTile(1, 1).specialMatches(TileBase.SPECIAL_BITS_FLEA));
 
             // Trumpet cleanser: all fleas left are blown off, no target asked.
-            Assert.Contains(Tiles(), t => t.specialMatches(TileBase.SPECIAL_BITS_FLEA));
+            Assert.Contains(Pieces(), t => t.specialMatches(TileBase.SPECIAL_BITS_FLEA));
             Use(5);
-            Assert.DoesNotContain(Tiles(), t => t.specialMatches(TileBase.SPECIAL_BITS_FLEA));
+            Assert.DoesNotContain(Pieces(), t => t.specialMatches(TileBase.SPECIAL_BITS_FLEA));
 
             // Boosters cost no move; each used one is gone from the saved inventory and its button
             // offers to buy one.
@@ -100,7 +99,7 @@ namespace Game.Tests
             Player.Run("frames 40");
             Assert.Equal(470, PlayerPrefs.GetInt("Gold_China_Balance"));
             Assert.Equal(1, PlayerPrefs.GetInt("harp"));
-            Tap(grid.getNonEmptyTile(3, 4));
+            Chain(new[] { grid.getNonEmptyTile(3, 4) }, false);
             Use(0, "click BoosterPanel/Yes");
             Assert.True(GameScoreManager.totalScore > score);
             Assert.Equal(0, PlayerPrefs.GetInt("harp"));
@@ -110,7 +109,7 @@ namespace Game.Tests
         // Level 10: the maraca (from level 7) is open, the harp waits for level 19.
         static void LockedAndBought()
         {
-            StartLevel(9, "Gold_China_Balance", 500, "Silver_Balance", 500, "achievement_consu1", 1);
+            StartLevel(9, SeenLessons, "Gold_China_Balance", 500, "Silver_Balance", 500, "achievement_consu1", 1);
             Assert.NotNull(Find("BoosterButton2/LockOverlay"));
             Player.Run("click BoosterButton2");
             Player.Run("frames 20");
@@ -121,13 +120,13 @@ namespace Game.Tests
             Assert.Null(Find("LockedConsuPopper(Clone)"));
 
             // None owned: the maraca is sold for silver, then used at once.
-            int supers = Tiles().Count(t => t.super);
+            int supers = Pieces().Count(t => t.super);
             Player.Run("click BoosterButton1");
             Player.Run("frames 30");
             Assert.Equal("Maraca", Text("ConfirmSCPopup/PopupTitleBar/TitleText"));
             Assert.Equal("400", Text("ConfirmSCPopup/MiddleButton/LabelValue"));
             Use(0, "click ConfirmSCPopup/MiddleButton");
-            Assert.Equal(supers + 4, Tiles().Count(t => t.super));
+            Assert.Equal(supers + 4, Pieces().Count(t => t.super));
             Assert.Equal(100, PlayerPrefs.GetInt("Silver_Balance"));
             Assert.Equal(500, PlayerPrefs.GetInt("Gold_China_Balance"));
             Assert.Equal(0, PlayerPrefs.GetInt("maraca", -1));
@@ -137,7 +136,7 @@ namespace Game.Tests
         // Level 22: the harp costs 30 gold, the maraca 400 silver.
         static void ShortOfMoney()
         {
-            StartLevel(21, "Gold_China_Balance", 20, "Silver_Balance", 399);
+            StartLevel(21, SeenLessons, "Gold_China_Balance", 20, "Silver_Balance", 399);
             Player.Run("click BoosterButton2");
             Player.Run("frames 30");
             Assert.Equal("30", Text("ConfirmHCPopup/MiddleButton/LabelValue"));
@@ -166,7 +165,7 @@ namespace Game.Tests
         // Level 42 offers grow (300 silver), extra moves (70 gold, one owned) and happees (50 gold).
         static void PreGame()
         {
-            OpenLevel(41, "Gold_China_Balance", 500, "Silver_Balance", 500, "extraMoves", 1,
+            OpenLevel(41, SeenLessons, "Gold_China_Balance", 500, "Silver_Balance", 500, "extraMoves", 1,
                       "achievement_booster1", 1, "achievement_booster2", 1);
             Assert.NotNull(Find("PreGamePopup/Booster1/LabelBG/Plus"));
             Assert.NotNull(Find("PreGamePopup/Booster3/Highlight"));
@@ -192,8 +191,8 @@ namespace Game.Tests
             Player.Run("click PreGamePopup/PlayButton");
             Assert.True(EngineHost.RunUntil(() => GameManager.instance != null && GameManager.instance.game != null
                 && GameManager.instance.game.getState() == GameConnect.GameState.STATE_CONNECT, 400));
-            Assert.Equal(4, Tiles().Count(t => t.super));
-            Assert.Equal(happees + 4, Tiles().Count(t => t.specialMatches(TileBase.SPECIAL_BITS_HAPPEE)));
+            Assert.Equal(4, Pieces().Count(t => t.super));
+            Assert.Equal(happees + 4, Pieces().Count(t => t.specialMatches(TileBase.SPECIAL_BITS_HAPPEE)));
             Assert.True(EngineHost.RunUntil(() => GameManager.instance.game.turnsLeft == info.MovesRemaining + 5, 300));
             Assert.Equal((info.MovesRemaining + 5).ToString(), Text("TurnsValueLabel"));
             foreach (string id in new[] { "grow", "extraMoves", "happees" }) Assert.Equal(0, PlayerPrefs.GetInt(id, -1));
@@ -202,7 +201,7 @@ namespace Game.Tests
 
         static void Reminder()
         {
-            OpenLevel(41, "LevelFailed41", 4);
+            OpenLevel(41, SeenLessons, "LevelFailed41", 4);
             Assert.Equal("Boosters", Text("BoosterReminderPopup/PopupTitleBar/TitleText"));
             Assert.Equal("Pick a booster before you start to make this level easier.", Text("BoosterReminderPopup/Bevel/DescText"));
             Assert.Equal(0, PlayerPrefs.GetInt("LevelFailed41", -1));
@@ -225,10 +224,10 @@ namespace Game.Tests
         // Level 43: the last move is reached through the game's own turn counter.
         static void BuyMoves()
         {
-            StartLevel(42, "Gold_China_Balance", 200);
+            StartLevel(42, SeenLessons, "Gold_China_Balance", 200);
             GameConnect game = GameManager.instance.game;
             game.addTurns(1 - game.turnsLeft);
-            Tap(FindChain());
+            Chain(FindChain(c => true), false);
             Assert.True(EngineHost.RunUntil(() => PopupManager.instance.getOpenPopupOfType<OutOfMovesPopup>() != null, 400));
             Player.Run("frames 30");
             Assert.Equal("0", Text("TurnsValueLabel"));
@@ -241,11 +240,11 @@ namespace Game.Tests
             Assert.Equal(0, PlayerPrefs.GetInt("LevelFailed42"));
 
             // Play goes on; out of moves again with 90 gold, the gold shop opens and nothing is debited.
-            Tap(FindChain());
+            Chain(FindChain(c => true), false);
             Assert.Equal(4, game.turnsLeft);
             Assert.True(EngineHost.RunUntil(() => game.getState() == GameConnect.GameState.STATE_CONNECT, 400));
             game.addTurns(1 - game.turnsLeft);
-            Tap(FindChain());
+            Chain(FindChain(c => true), false);
             Assert.True(EngineHost.RunUntil(() => PopupManager.instance.getOpenPopupOfType<OutOfMovesPopup>() != null, 400));
             Player.Run("frames 30");
             Player.Run("click OutOfMovesPopup/BuyButton");
@@ -257,44 +256,6 @@ namespace Game.Tests
             Assert.Empty(EngineHost.Errors);
         }
 
-        // A saved game with levels up to levelId won, the lessons on super pieces, choruses and the
-        // grande finale seen (and the keys given), opening that level's pre-game popup from the map.
-        static void OpenLevel(int levelId, params object[] keysAndValues)
-        {
-            string prefs = System.IO.Path.GetTempFileName();
-            AppDomain.CurrentDomain.DomainUnload += (s, e) => System.IO.File.Delete(prefs);
-            EngineHost.PlayerPrefsPath = prefs;
-            EngineHost.LogToConsole = false;
-            EngineHost.Reset();
-            PlayerPrefs.SetInt("no first launch flow", 1);
-            PlayerPrefs.SetInt("StartGoldAddedAmount", 300);
-            PlayerPrefs.SetInt("LevelProgression", levelId - 1);
-            PlayerPrefs.SetInt("tutorial_completed_-4", 64);
-            PlayerPrefs.SetInt("tutorial_completed_-3", 32);
-            PlayerPrefs.SetInt("tutorial_completed_-2", 16);
-            for (int i = 0; i < keysAndValues.Length; i += 2) PlayerPrefs.SetInt((string)keysAndValues[i], (int)keysAndValues[i + 1]);
-            Player.Boot();
-            Player.Run("frames 100");
-            Player.Run("click " + MapButton(levelId));
-            Player.Run("frames 30");
-            Assert.NotNull(PopupManager.instance.getOpenPopupOfType<PreGamePopup>());
-        }
-
-        // ... then plays it until the board takes chains.
-        static void StartLevel(int levelId, params object[] keysAndValues)
-        {
-            OpenLevel(levelId, keysAndValues);
-            Player.Run("click PreGamePopup/PlayButton");
-            Assert.True(EngineHost.RunUntil(() => GameManager.instance != null && GameManager.instance.game != null
-                && GameManager.instance.game.getState() == GameConnect.GameState.STATE_CONNECT && !PopupManager.instance.isBannerVisible(), 400));
-            Assert.Equal(levelId, GameManager.instance.currentLevel.levelId);
-        }
-
-        static string MapButton(int levelId)
-        {
-            return EngineHost.Objects().First(o => o.name.EndsWith("(Clone).Button" + (levelId + 1))).name;
-        }
-
         // Uses booster button n (0: the click given) and waits until the board takes chains again.
         static void Use(int n, string click = null)
         {
@@ -303,39 +264,5 @@ namespace Game.Tests
             Assert.True(EngineHost.RunUntil(() => game.getState() == GameConnect.GameState.STATE_CONNECT && !SuperifyIcon.active, 400));
             Player.Run("frames 30");
         }
-
-        // A touch over the pieces' screen points: one piece is a tap, several a chain.
-        static void Tap(params Tile[] tiles)
-        {
-            var points = tiles.Select(t => Camera.main.WorldToScreenPoint(t.getWorldPos())).Select(s => (int)s.x + "," + (int)s.y);
-            Player.Run("drag " + string.Join(" ", points));
-        }
-
-        // Three neighbouring plain pieces of one colour.
-        static Tile[] FindChain()
-        {
-            GridRectangular grid = GameManager.instance.game.getGrid();
-            foreach (Tile a in Tiles().Where(t => t.getSpecialBits() == 0))
-                foreach (Tile b in Neighbours(grid, a, a))
-                    foreach (Tile c in Neighbours(grid, b, a))
-                        if (c != a) return new[] { a, b, c };
-            return null;
-        }
-
-        static IEnumerable<Tile> Neighbours(GridRectangular grid, Tile t, Tile like)
-        {
-            for (int dx = -1; dx <= 1; dx++)
-                for (int dy = -1; dy <= 1; dy++)
-                {
-                    Tile n = grid.getNonEmptyTile(t.getX() + dx, t.getY() + dy);
-                    if (n != null && n != t && n.getSpecialBits() == 0 && n.getColorBits() == like.getColorBits()) yield return n;
-                }
-        }
-
-        static List<Tile> Tiles() { return GameManager.instance.game.getGrid().getAllNonEmptyTiles().Where(t => t != null).ToList(); }
-
-        static GameObject Find(string path) { return GameObject.Find(path); }
-
-        static string Text(string path) { return Find(path).GetComponent<UILabel>().text; }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.Play;
 
 namespace Game.Tests
 {
@@ -109,7 +110,7 @@ namespace Game.Tests
         static void HeartLosses()
         {
             Start(0);
-            PlayLevel("MapView1(Clone).Button2");
+            PlayLevel(1);
             Player.Run("click SettingsButton");
             Player.Run("frames 20");
             Player.Run("click SideBar/RestartButton");
@@ -208,7 +209,7 @@ namespace Game.Tests
             EngineHost.DebugBuild = true; // the tester's win key
             Start(22, "tutorial_completed_-2", 16); // the grande finale's lesson, seen at the first win
             Assert.Equal(0, PlayerPrefs.GetInt("roadBlock_Active_23"));
-            PlayLevel("MapView2(Clone).Button24");
+            PlayLevel(23);
             Assert.Equal(23, GameManager.instance.currentLevel.levelId);
             Player.Run("key W");
             Assert.True(EngineHost.RunUntil(() => Popup<PostGamePopup>() != null, 1500));
@@ -289,54 +290,8 @@ namespace Game.Tests
             Assert.Empty(EngineHost.Errors);
         }
 
-        // Boots on the map of a save in which levels 0..lastWon are won, plus the given keys and
-        // values; the device is online.
-        static void Start(int lastWon, params object[] keysAndValues)
-        {
-            string prefs = System.IO.Path.GetTempFileName();
-            AppDomain.CurrentDomain.DomainUnload += (s, e) => System.IO.File.Delete(prefs);
-            EngineHost.PlayerPrefsPath = prefs;
-            EngineHost.InternetReachability = NetworkReachability.ReachableViaCarrierDataNetwork;
-            EngineHost.LogToConsole = false;
-            EngineHost.Reset();
-            PlayerPrefs.SetInt("no first launch flow", 1);
-            PlayerPrefs.SetInt("LevelProgression", lastWon);
-            for (int i = 0; i <= lastWon; i++) PlayerPrefs.SetInt("LevelHighScore" + i, 5000);
-            for (int i = 0; i < keysAndValues.Length; i += 2)
-                if (keysAndValues[i + 1] is int n) PlayerPrefs.SetInt((string)keysAndValues[i], n);
-                else PlayerPrefs.SetString((string)keysAndValues[i], (string)keysAndValues[i + 1]);
-            Player.Boot();
-            Player.Run("frames 100");
-            Assert.Equal("Map", Application.loadedLevelName);
-        }
-
-        static void PlayLevel(string button)
-        {
-            Player.Run("click " + button);
-            Player.Run("frames 40");
-            Player.Run("click PreGamePopup/PlayButton");
-            Assert.True(EngineHost.RunUntil(() => GameManager.instance != null && Ready(), 600));
-        }
-
-        static bool Ready()
-        {
-            return GameManager.instance.game != null && GameManager.instance.game.getState() == GameConnect.GameState.STATE_CONNECT
-                && !PopupManager.instance.isBannerVisible() && !PopupManager.instance.isPopupOpen();
-        }
-
         static string Ago(int minutes) { return DateTime.Now.AddMinutes(-minutes).ToBinary().ToString(); }
 
         static T Popup<T>() where T : PopupBase { return PopupManager.instance.getOpenPopupOfType<T>(); }
-
-        static GameObject Find(string path) { return GameObject.Find(path); }
-
-        static GameObject Shown(string path)
-        {
-            GameObject go = Find(path);
-            Assert.True(go != null, "not shown: " + path);
-            return go;
-        }
-
-        static string Text(string path) { return Shown(path).GetComponent<UILabel>().text; }
     }
 }

@@ -1,7 +1,7 @@
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.Play;
 
 namespace Game.Tests
 {
@@ -86,7 +86,7 @@ namespace Game.Tests
             // Two tiles of one colour, then three tiles not all of one colour.
             List<Tile> pair = FindChain(c => true, 2);
             Chain(pair);
-            List<Tile> mixed = FindChain(c => true, 3, false);
+            List<Tile> mixed = FindChain(c => true, 3, oneColour: false);
             Chain(mixed);
             Assert.Equal(18, game.turnsLeft);
             Assert.Equal("18", Text("TurnsValueLabel"));
@@ -131,66 +131,5 @@ namespace Game.Tests
             Player.Run("frames 30");
             Assert.Null(Find("TutorialInstructor(Clone)"));
         }
-
-        // Drags over the tiles at their screen points, then waits until the board takes the next chain
-        // and the counters show the result.
-        static void Chain(List<Tile> tiles)
-        {
-            Assert.NotNull(tiles);
-            var drag = new List<string>();
-            foreach (Tile t in tiles)
-            {
-                Vector3 s = Camera.main.WorldToScreenPoint(t.getWorldPos());
-                drag.Add((int)s.x + "," + (int)s.y);
-            }
-            Player.Run("drag " + string.Join(" ", drag));
-            GameConnect game = GameManager.instance.game;
-            Assert.True(EngineHost.RunUntil(() => game.getState() == GameConnect.GameState.STATE_CONNECT && !PopupManager.instance.isBannerVisible()
-                || game.turnsLeft == 0 || GameScoreManager.gameWon, 600));
-            Player.Run("frames 40"); // the objective counters follow 0.9 s after a collection
-        }
-
-        static List<Tile> Cells(params int[] xy)
-        {
-            var tiles = new List<Tile>();
-            for (int i = 0; i < xy.Length; i += 2) tiles.Add(GameManager.instance.game.getGrid().getNonEmptyTile(xy[i], xy[i + 1]));
-            return tiles;
-        }
-
-        // A path of neighbouring plain tiles whose first colour passes the test: all of one colour, or (oneColour false) not.
-        static List<Tile> FindChain(Func<int, bool> colour, int length = 3, bool oneColour = true)
-        {
-            GridRectangular grid = GameManager.instance.game.getGrid();
-            foreach (TileBase t in grid.getTiles())
-                if (t is Tile tile && tile.isNoSpecial() && colour(tile.getColorBits()))
-                {
-                    List<Tile> found = Extend(grid, new List<Tile> { tile }, length, oneColour);
-                    if (found != null) return found;
-                }
-            return null;
-        }
-
-        static List<Tile> Extend(GridRectangular grid, List<Tile> path, int length, bool oneColour)
-        {
-            if (path.Count == length)
-            {
-                bool same = path.TrueForAll(p => p.getColorBits() == path[0].getColorBits());
-                return same == oneColour ? path : null;
-            }
-            Tile last = path[path.Count - 1];
-            for (int dx = -1; dx <= 1; dx++)
-                for (int dy = -1; dy <= 1; dy++)
-                {
-                    Tile n = grid.getNonEmptyTile(last.getX() + dx, last.getY() + dy);
-                    if (n == null || path.Contains(n) || !n.isNoSpecial() || oneColour && n.getColorBits() != path[0].getColorBits()) continue;
-                    List<Tile> found = Extend(grid, new List<Tile>(path) { n }, length, oneColour);
-                    if (found != null) return found;
-                }
-            return null;
-        }
-
-        static GameObject Find(string path) { return GameObject.Find(path); }
-
-        static string Text(string path) { return Find(path).GetComponent<UILabel>().text; }
     }
 }

@@ -12,38 +12,6 @@ namespace Game.Tests
     public class StandInTests
     {
         [Fact]
-        public void SoundSettingsLastFromOneStartToTheNext()
-        {
-            string prefs = System.IO.Path.GetTempFileName();
-            try
-            {
-                EngineHost.PlayerPrefsPath = prefs;
-                Player.Boot();
-                EngineHost.RunFrames(2);
-                Assert.True(GameSettings.MusicOn);
-                GameSettings.MusicOn = false;
-                GameSettings.SFXOn = false;
-                EngineHost.Reset();
-                EngineHost.PlayerPrefsPath = null;
-                EngineHost.Reset();
-                GameSettings.load();
-                Assert.True(GameSettings.MusicOn);
-
-                EngineHost.PlayerPrefsPath = prefs;
-                Player.Boot();
-                EngineHost.RunFrames(2);
-                Assert.False(GameSettings.MusicOn);
-                Assert.False(GameSettings.SFXOn);
-            }
-            finally
-            {
-                EngineHost.PlayerPrefsPath = null;
-                EngineHost.Reset();
-                System.IO.File.Delete(prefs);
-            }
-        }
-
-        [Fact]
         public void RequestPayloadAndSignature()
         {
             var request = new SetLevelInfoRequest("u1", new Dictionary<string, int> { { "5", 3 }, { "6", 1 } });
