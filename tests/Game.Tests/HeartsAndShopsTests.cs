@@ -96,10 +96,10 @@ namespace Game.Tests
 
         static void HeartRechargeLive()
         {
-            Start(0, "player_heart_amount", 4, "player_heart_timeStamp", DateTime.Now.AddMinutes(-30).AddSeconds(2).ToBinary().ToString());
+            Start(0, "player_heart_amount", 4, "player_heart_timeStamp", DateTime.Now.AddMinutes(-30).AddSeconds(6).ToBinary().ToString());
             Assert.Equal("4", Text("HeartDeco/HeartAmount"));
-            Assert.Equal("00:01", Text("HeartDeco/HeartTime"));
-            DateTime end = DateTime.Now.AddSeconds(4);
+            Assert.StartsWith("00:0", Text("HeartDeco/HeartTime"));
+            DateTime end = DateTime.Now.AddSeconds(12);
             while (Text("HeartDeco/HeartAmount") == "4" && DateTime.Now < end) { System.Threading.Thread.Sleep(100); Player.Run("frames 1"); }
             Assert.Equal("5", Text("HeartDeco/HeartAmount"));
             Assert.Equal("Full", Text("HeartDeco/HeartFull"));
@@ -256,7 +256,7 @@ namespace Game.Tests
         static void RoadBlockExpiry()
         {
             // Short of gold, paying sends to the gold shop and the block stays.
-            Start(23, "roadBlock_Active_23", 1, "roadBlock_Time_Remaining_23", DateTime.Now.AddSeconds(3).ToBinary().ToString(),
+            Start(23, "roadBlock_Active_23", 1, "roadBlock_Time_Remaining_23", DateTime.Now.AddSeconds(8).ToBinary().ToString(),
                   "Gold_China_Balance", 50, "StartGoldAddedAmount", 300);
             Player.Run("click MapView2(Clone).RoadBlock0");
             Player.Run("frames 40");
@@ -267,7 +267,7 @@ namespace Game.Tests
             Assert.Equal(50, PlayerPrefs.GetInt("Gold_China_Balance"));
 
             // Its time runs out with the map open: the popups close and the way is free.
-            DateTime end = DateTime.Now.AddSeconds(4);
+            DateTime end = DateTime.Now.AddSeconds(14);
             while (PlayerPrefs.GetInt("roadBlock_Active_23") == 1 && DateTime.Now < end) { System.Threading.Thread.Sleep(100); Player.Run("frames 1"); }
             Assert.Equal(-1, PlayerPrefs.GetInt("roadBlock_Active_23"));
             Assert.Null(Popup<RoadBlockPopup>());

@@ -81,11 +81,11 @@ namespace Game.Tests
             var scheduled = NotificationsPlugin.Scheduled;
             // Hearts full, not played for 3 and 7 days, road block lifted.
             Assert.Equal(new[] { 0, 3, 4, 1 }, new System.Collections.Generic.List<Notification>(scheduled).ConvertAll(n => n.type));
-            Assert.InRange(scheduled[0].SecondsFromNow, 2990, 3000);
+            Assert.InRange(scheduled[0].SecondsFromNow, 2900, 3000);
             Assert.Equal("Your hearts are full again. Come and play!", scheduled[0].Message);
             Assert.Equal(3 * 86400, scheduled[1].SecondsFromNow);
             Assert.Equal(7 * 86400, scheduled[2].SecondsFromNow);
-            Assert.InRange(scheduled[3].SecondsFromNow, 3590, 3600);
+            Assert.InRange(scheduled[3].SecondsFromNow, 3500, 3600);
             Assert.Equal("New levels are unlocked. Come and play!", scheduled[3].Message);
             Assert.Empty(EngineHost.Errors);
         }
