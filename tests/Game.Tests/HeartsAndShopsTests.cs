@@ -17,6 +17,9 @@ namespace Game.Tests
         public void HeartsComeBackOnePerRechargePeriodWhileAway() { Fresh.Run(HeartRechargeAway); }
 
         [Fact]
+        public void HeartsRefilledWhileClosedPopTheirAchievementOnTheMapAfterACleanStart() { Fresh.Run(HeartAchievementAtStart); }
+
+        [Fact]
         public void AHeartComesBackWhenItsPeriodEndsOnTheMap() { Fresh.Run(HeartRechargeLive); }
 
         [Fact]
@@ -92,6 +95,24 @@ namespace Game.Tests
             Assert.InRange((DateTime.Now - lost).TotalMinutes, 4.9, 5.5);
             Assert.Equal(4, PlayerPrefs.GetInt("player_heart_amount"));
             Assert.Empty(EngineHost.Errors);
+        }
+
+        static void HeartAchievementAtStart()
+        {
+            // All five come back while the boot scene loads: the first GAIN_HEARTS tier pops there.
+            Saved(LevelsWon(4, 5000), "player_heart_amount", 0, "player_heart_timeStamp", Ago(240));
+            Player.Boot();
+            Player.Run("frames 40");
+            Assert.Empty(EngineHost.Errors);
+            Assert.Equal("Map", Application.loadedLevelName);
+            Assert.True(GameSettings.MusicOn && GameSettings.SFXOn);
+            Assert.Equal("Gain 5 hearts ", Text("AchievementsRoot/AchievementPopper(Clone)/Label1"));
+            Assert.Equal("10", Text("AchievementsRoot/AchievementPopper(Clone)/RewardLabel"));
+            Player.Run("pause");
+            Player.Run("resume");
+            Player.Run("frames 150");
+            Assert.Null(Find("AchievementsRoot/AchievementPopper(Clone)"));
+            Assert.Equal(10, PlayerPrefs.GetInt("Silver_Balance"));
         }
 
         static void HeartRechargeLive()
