@@ -2,9 +2,9 @@
 // <EngineHost.DataRoot>/src/Resources, found by path without extension, ignoring case:
 //   <path>.view                         a prefab (or a ScriptableObject asset), see ViewReader
 //   .txt .json .bytes .xml .csv .html .htm .yaml .fnt   a TextAsset
-// With no such file: TextAsset and ScriptableObject types give null; GameObject gives a blank object;
-// a component type gives a blank inactive object holding that component; other types (Texture2D,
-// Sprite, ...) give a blank instance; all are named after the last part of the path. Loaded assets
+// With no such file, as in Unity, TextAsset, ScriptableObject, GameObject and component (script) types
+// give null. Art is a blank placeholder: an NGUI atlas (a component) gives a blank inactive object
+// holding it, other types (Texture2D, Sprite, ...) a blank instance, named after the last part of the path. Loaded assets
 // are templates (never Awake/Update) that live until EngineHost.Reset, and a path gives the same one each time.
 using System.Collections.Generic;
 using System.IO;
@@ -30,18 +30,20 @@ namespace UnityEngine
             if (asset is GameObject go && type != typeof(Object) && type != typeof(GameObject))
                 return typeof(Component).IsAssignableFrom(type) ? go.GetComponent(type) : null;
             if (asset != null && type.IsInstanceOfType(asset)) return asset;
-            if (type == typeof(Object) || type == typeof(TextAsset) || typeof(ScriptableObject).IsAssignableFrom(type) || type.IsAbstract) return null;
+            bool component = typeof(Component).IsAssignableFrom(type);
+            if (type == typeof(Object) || type == typeof(TextAsset) || typeof(ScriptableObject).IsAssignableFrom(type) || type.IsAbstract
+                || type == typeof(GameObject) || component && type.Name != "UIAtlas") return null;
             string blankKey = key + "|" + type.FullName;
             if (blanks.TryGetValue(blankKey, out Object blank)) return blank;
             string name = path.Substring(path.LastIndexOf('/') + 1);
-            if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+            if (component)
             {
                 Engine.building++;
                 try
                 {
                     var g = new GameObject(name);
-                    blank = g;
-                    if (type != typeof(GameObject)) { g.selfActive = false; blank = type == typeof(Transform) ? g.tr : g.AddComponent(type); }
+                    g.selfActive = false;
+                    blank = g.AddComponent(type);
                 }
                 finally { Engine.building--; }
             }

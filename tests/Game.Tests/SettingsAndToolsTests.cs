@@ -38,6 +38,9 @@ namespace Game.Tests
             Player.Run("click SettingsPopupButton");
             Player.Run("frames 30");
             Assert.Equal("1.0.0", Text("SettingsPopup/VersionLabel"));
+            // Its icons show the saved state from the start: music struck through, sounds not.
+            Shown("SettingsPopup/SoundsBevel/MusicButton/MusicStrike");
+            Assert.Null(Find("SettingsPopup/SoundsBevel/SFXButton/SFXStrike"));
             Player.Run("click SettingsPopup/SoundsBevel/SFXButton");
             Assert.Equal(0, PlayerPrefs.GetInt("sfxon", 1));
 
@@ -67,6 +70,8 @@ namespace Game.Tests
             Assert.False(GameSettings.SFXOn);
             Assert.Equal(0f, MuteMSX());
             Assert.False(GameObject.Find("SettingsContainer/SideBar/MusicButton").GetComponent<UIToggle>().value);
+            Shown("SettingsContainer/SideBar/MusicButton/MusicStrike");
+            Shown("SettingsContainer/SideBar/SFXButton/SFXStrike");
             Assert.Empty(EngineHost.Errors);
         }
 
@@ -143,6 +148,10 @@ namespace Game.Tests
             Player.Run("frames 30");
             Player.Run("key O");
             Assert.Equal(4, PlayerPrefs.GetInt("player_heart_amount"));
+            // E opens the invite popup, which has no prefab: it throws, as in Unity, and the map goes on.
+            Player.Run("key E");
+            Assert.Contains("NullReferenceException", Assert.Single(EngineHost.Errors));
+            EngineHost.Errors.Clear();
 
             // In a level: A gives a move, M unlocks the map up to level 40, the win-cheat button wins.
             PlayLevel(1);
