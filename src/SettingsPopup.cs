@@ -62,8 +62,8 @@ public class SettingsPopup : PopupBase
 		_SFXToggle = _SFXButton.interactiveObject.gameObject.GetComponent<UIToggle>();		
 		_SFXToggle.value = GameSettings.SFXOn;
 		
-		_MusicStrikeThrough = GameObject.Find("MusicStrike").GetComponent<UISprite>();
-		_SFXStrikeThrough = GameObject.Find("SFXStrike").GetComponent<UISprite>();
+		_MusicStrikeThrough = _MusicButton.interactiveObject.transform.Find("MusicStrike").GetComponent<UISprite>();
+		_SFXStrikeThrough = _SFXButton.interactiveObject.transform.Find("SFXStrike").GetComponent<UISprite>();
 				
 		_CharacterTween = new Tweener();
 		// The characters scale up from zero to the screen scale. update() applies the tween

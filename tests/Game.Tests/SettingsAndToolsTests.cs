@@ -41,6 +41,12 @@ namespace Game.Tests
             // Its icons show the saved state from the start: music struck through, sounds not.
             Shown("SettingsPopup/SoundsBevel/MusicButton/MusicStrike");
             Assert.Null(Find("SettingsPopup/SoundsBevel/SFXButton/SFXStrike"));
+            // A tap turns music on and clears the popup's own strike, not the side bar's of the same name.
+            Player.Run("click SettingsPopup/SoundsBevel/MusicButton");
+            Assert.Equal(1, PlayerPrefs.GetInt("musicon"));
+            Assert.Null(Find("SettingsPopup/SoundsBevel/MusicButton/MusicStrike"));
+            Shown("BottomLeftAnchor/SettingsButton/SideBar/MusicButton/MusicStrike");
+            Player.Run("click SettingsPopup/SoundsBevel/MusicButton");
             Player.Run("click SettingsPopup/SoundsBevel/SFXButton");
             Assert.Equal(0, PlayerPrefs.GetInt("sfxon", 1));
 
@@ -148,10 +154,25 @@ namespace Game.Tests
             Player.Run("frames 30");
             Player.Run("key O");
             Assert.Equal(4, PlayerPrefs.GetInt("player_heart_amount"));
-            // E opens the invite popup, which has no prefab: it throws, as in Unity, and the map goes on.
+            // E opens the invite popup. Online with nobody logged in, it asks to connect and hides the invite
+            // button; offline, the connection is lost and the connect button hides too.
             Player.Run("key E");
-            Assert.Contains("NullReferenceException", Assert.Single(EngineHost.Errors));
-            EngineHost.Errors.Clear();
+            Player.Run("frames 30");
+            Assert.Equal("Connect to Facebook to see your friends.", Text("InvitePopup/NoConnectionLabel"));
+            Shown("InvitePopup/FBConnectButton");
+            Assert.Null(Find("InvitePopup/ActionButton"));
+            Player.Run("click InvitePopup/CloseButton");
+            Player.Run("frames 30");
+            Assert.Null(Find("InvitePopup"));
+            EngineHost.InternetReachability = NetworkReachability.NotReachable;
+            Player.Run("key E");
+            Player.Run("frames 30");
+            Assert.Equal("Connection lost. Please check your internet connection.", Text("InvitePopup/NoConnectionLabel"));
+            Assert.Null(Find("InvitePopup/FBConnectButton"));
+            Player.Run("click InvitePopup/CloseButton");
+            Player.Run("frames 30");
+            EngineHost.InternetReachability = NetworkReachability.ReachableViaCarrierDataNetwork;
+            Assert.Empty(EngineHost.Errors);
 
             // In a level: A gives a move, M unlocks the map up to level 40, the win-cheat button wins.
             PlayLevel(1);
