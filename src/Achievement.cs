@@ -66,6 +66,10 @@ class Achievement
 	public void resetSave()
 	{
 		PlayerPrefs.SetInt(SAVE_KEY + _Conf.Id, 0);
+		_Amount = 0;
+		_Tier = 0;
+		while (_Tier < _Amounts.Length && _Amounts[_Tier] <= _Amount)
+			_Tier++;
 		_AmountDirty = true;
 	}
 
