@@ -191,14 +191,13 @@ public class Chain
 
 	public void discard()
 	{
-		// Zeroed first, so resultsInChorus() below is always false and no bomb mark is cleared
-		// here.
-		_EffectiveChorusLength = _EffectiveLength = 0;
-
+		// Checked before the lengths are zeroed, so the last tile's bomb mark is cleared here.
 		if(resultsInChorus())
 		{
 			_Tiles[_Tiles.Count - 1].unMarkAsNewBomb();
 		}
+
+		_EffectiveChorusLength = _EffectiveLength = 0;
 
 		for(int i = 0; i < _Tiles.Count; ++i)
 		{
@@ -229,9 +228,8 @@ public class Chain
 		int tileObjectiveWorth = popped.getObjectiveWorth();
 
 		_EffectiveLength -= tileObjectiveWorth;
-		// The amount taken off here is at least 1 and is based on objective worth, so it can
-		// differ from the chorus worth addTile added.
-		_EffectiveChorusLength -= Mathf.Max(1, tileObjectiveWorth);
+		// The amount taken off here is the same chorus worth addTile added.
+		_EffectiveChorusLength -= popped.getChorusWorth();
 
 		//turn on that mark again, since all the tiles are unselected
 		if(resultsInChorus())
