@@ -60,6 +60,7 @@ public class ConsumableButtonGame:ConsumableButtonPopup {
 			}
 			else {
 				_Owned = true;
+				_LabelBG.gameObject.SetActive(unlocked);
 				_LabelBG.spriteName = LABEL_GB_GREEN;
 				_Label.fontSize = 70;
 				_Label.text = itemCount.ToString();

@@ -35,6 +35,8 @@ namespace Game.Tests
             GameConnect game = GameManager.instance.game;
             GridRectangular grid = game.getGrid();
             int turns = game.turnsLeft;
+            // Each owned booster's button shows how many are left.
+            for (int i = 1; i <= 5; i++) Assert.Equal("1", Text("BoosterButton" + i + "/LabelBG/Label"));
 
             // Maraca: four more super pieces at once, no target asked.
             int supers = Pieces().Count(t => t.super);
