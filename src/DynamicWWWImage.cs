@@ -109,20 +109,21 @@ public class DynamicWWWImage : MonoBehaviour
 
                                 // Only successful downloads enter the session cache; the first
                                 // texture cached for a URL is kept.
+                                Texture2D downloaded = string.IsNullOrEmpty(www.error) ? www.texture : null;
                                 if (!_SessionCache.ContainsKey(_Url) && string.IsNullOrEmpty(www.error))
                                 {
-                                        _SessionCache.Add(_Url, www.texture);
+                                        _SessionCache.Add(_Url, downloaded);
                                 }
                                 
                                 if (string.IsNullOrEmpty(www.error))
                                 {
                                         // Stores PNG bytes as base64 with width, height and day
                                         // under the suffixes _w, _h and _t next to the URL key.
-                                        byte[] texBytes = www.texture.EncodeToPNG();
+                                        byte[] texBytes = downloaded.EncodeToPNG();
                                         string temp = System.Convert.ToBase64String(texBytes);
                                         PlayerPrefs.SetString(_Url, temp);
-                                        PlayerPrefs.SetInt(_Url + "_w", www.texture.width);
-                                        PlayerPrefs.SetInt(_Url + "_h", www.texture.height);
+                                        PlayerPrefs.SetInt(_Url + "_w", downloaded.width);
+                                        PlayerPrefs.SetInt(_Url + "_h", downloaded.height);
                                         PlayerPrefs.SetInt(_Url + "_t", System.DateTime.Now.DayOfYear);
                                 }
 
