@@ -79,6 +79,7 @@ public class FBConnectForHeartsSpamPopup : PopupBase
 		
 		_LockDownPanel.SetActive(false);
 		ct.gameObject.SetActive(true);
+		_FacebookButton.visible = !FacebookConnectHandler.hasActiveSession && HandleServerRequestsHTTP.NetworkAccess;
 	}
 	
 	protected override void update()
