@@ -11,9 +11,9 @@ public class FacebookButton : TextButton
 
     private UISprite _FacebookLogo;
     /// <summary>
-    /// Static, so the last button built decides the mode for every instance.
+    /// Per instance, so each button keeps the mode it was built with.
     /// </summary>
-    private static bool _DisconnectMode = false;
+    private bool _DisconnectMode = false;
 
     public FacebookButton(string buttonUrl, bool useDisconnect = false) : base(buttonUrl, getTID(useDisconnect), true)
     {
