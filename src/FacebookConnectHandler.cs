@@ -521,6 +521,11 @@ public struct FacebookConnectHandler
         else if (!SceneLoader.loading) 
 		{
 			contactGameServer();
+		}
+		else
+		{
+			LastState = State.NONE;
+			CallLoginCallback();
 		}	
 	}
 	
