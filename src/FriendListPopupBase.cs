@@ -154,7 +154,11 @@ public class FriendListPopupBase : PopupBase
 		}
 
 		if(_Friends == null)
+		{
+			if(result != null)
+				_FriendsRequested = false;
 			return;
+		}
 		
 		_AllToggle.gameObject.SetActive(true);
 		_Scroll.gameObject.SetActive(true);
