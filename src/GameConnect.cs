@@ -1358,9 +1358,9 @@ public class GameConnect : GameBase
 
         foreach (KeyValuePair<int, int> kvp in GameManager.instance.currentLevel.tileInitProbsByColor)
         {
-            if ((kvp.Key | TileBase.COLOR_ALL) > 0)
+            if ((kvp.Key & TileBase.COLOR_ALL) == 0 || total == 0)
             {
-                return;
+                continue;
             }
 
             int count = dropRatesForced.ContainsKey(kvp.Key) ? dropRatesForced[kvp.Key] : 0;

@@ -33,8 +33,8 @@ namespace Game.Tests
         // Level 1's tutorial from a first launch (play-level-1.txt), up to free play with 7/10 reds.
         static readonly string[] Tutorial = { "frames 200", "drag 280,447 360,527 440,607", "frames 60", "drag 320,900", "frames 30",
             "drag 200,447 280,447 360,367 440,367", "frames 100", "drag 320,900", "frames 60" };
-        // Six yellows at cells (3,2) (3,3) (3,4) (4,4) (4,3) (5,3) with seed 1: a chorus.
-        const string ChorusChain = "drag 360,447 360,527 360,607 440,607 440,527 520,527";
+        // Six yellows at cells (3,2) (3,3) (4,3) (5,3) (5,2) (4,1) with seed 1: a chorus.
+        const string ChorusChain = "drag 360,447 360,527 440,527 520,527 520,447 440,367";
         // After the tutorial, three reds in column 2 and the grande finale win level 1.
         static readonly string[] WinLevelOne = { "drag 280,447 280,367 280,287", "frames 120", "click TutorialInstructor(Clone)/Bubble", "frames 500" };
 
