@@ -44,6 +44,7 @@ public class GetHeartsPopup : PopupBase
 	private static int TEXT_X_NORMAL = -200;
 
 	private int _SlotErrors = 0;
+	private bool _RefillEnabled = false;
 	private PurchasableItemMulti _ExtraSlotItem;
 
 	#region Popup overrides
@@ -183,6 +184,7 @@ public class GetHeartsPopup : PopupBase
 				_BuySlotLabel.width = TEXT_W_NORMAL;
 				_BuySlotLabel.transform.localPosition = new Vector3(TEXT_X_NORMAL,0);
 				_BuySlotButton.gameObject.SetActive(true);
+				_SlotErrors = newErrors;
 			}
 			else
 			{
@@ -209,9 +211,9 @@ public class GetHeartsPopup : PopupBase
 		}
 
 		bool refillEnabled = !HeartManager.instance.isHeartsFull();
-		// The label's active state stands in for the last refill state; the label itself is never
+		// _RefillEnabled holds the last refill state; the label itself is never
 		// toggled here.
-		if(force || refillEnabled != _BuyRefillLabel.gameObject.activeSelf)
+		if(force || refillEnabled != _RefillEnabled)
 		{
 			if(refillEnabled)
 			{
@@ -227,6 +229,7 @@ public class GetHeartsPopup : PopupBase
 			}
 			
 			_BuyRefillButton.gameObject.SetActive(refillEnabled);
+			_RefillEnabled = refillEnabled;
 		}
 	}
 
