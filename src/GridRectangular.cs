@@ -558,7 +558,7 @@ public class GridRectangular : GridBase
 
 	public override TileBase[] getConnected( Tile go )
 	{
-		TileBase[] array = new Tile[4];
+		TileBase[] array = new TileBase[4];
 		array[ 0 ]	   = getUp( go );
 		// The order is fixed as up, right, down, left, and callers may rely on these indexes.
 		array[ 1 ]	   = getRight( go ); //note we start at UP as we need the adjacent here.. ( for 'all down' optim )
