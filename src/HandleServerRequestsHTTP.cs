@@ -176,6 +176,7 @@ public class HandleServerRequestsHTTP : MonoBehaviour
 		{
 			Debug.LogError("HandleServerRequestsHTTP: ERROR HTTP Timeout " + 10f + " to URL: " + www.url);
 			resetState();
+			InvokeErrorCallback(request, errorCallback, null);
 			www = null;
 		} else
 		{
