@@ -40,8 +40,9 @@ public class HeartManager
             }
 
             hearts--;
-            // Passing false writes nothing; the stale in-game flag is not cleared here.
+            // Passing false writes nothing; the stale in-game flag is cleared below.
             applicationPaused(false);
+            PlayerPrefs.SetInt("App_closed_during_game", 0);
         }
 
         // Refills for the time the app was closed. _Instance is still null here, so compact does
