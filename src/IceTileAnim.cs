@@ -26,9 +26,8 @@ public class IceTileAnim : TileAnimBase
 
     override public void setColor(int color,int special, int health)
     {
-        // Health is clamped to 0..2, yet health 0 indexes the slot just before each color's pair,
-        // and index -1 for purple.
-        health = Mathf.Clamp(health, 0, 2);
+        // Health is clamped to 1..2, so it always indexes one of the two slots in each color's pair.
+        health = Mathf.Clamp(health, 1, 2);
         // Special bits are checked before color, so a happy, grumpy or deliver tile keeps its own
         // sprite whatever its color.
         if ((special & TileBase.SPECIAL_BITS_HAPPEE) != 0)
