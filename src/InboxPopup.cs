@@ -23,6 +23,7 @@ public class InboxPopup : PopupBase
 	private Transform _Title;
 
 	private InboxMessage _HandlingMessage;
+	private bool _HandlingAccepted;
 
 	protected override void initBG()
 	{
@@ -101,8 +102,8 @@ public class InboxPopup : PopupBase
 	{
 		// Listeners are single-use; both outcomes remove them.
 		removeListeners();
-		showInboxMessages();
 		_LoadingLabel.gameObject.SetActive(false);
+		showInboxMessages();
 	}
 	
 	private void inboxNotLoaded(IBaseEvent baseEvent = null)
@@ -147,6 +148,7 @@ public class InboxPopup : PopupBase
 		}
 		else
 		{
+			_LoadingLabel.gameObject.SetActive(true);
 			_LoadingLabel.text = TextManager.Instance.getText("TID_NO_MESSAGES");
 		}
 	}
@@ -182,6 +184,7 @@ public class InboxPopup : PopupBase
 			if(GeneralManager.inboxList.TryGetValue(id, out message))
 			{
 				_HandlingMessage = message;
+				_HandlingAccepted = accept;
 				var request = new UsedItemRequest(GeneralManager.getPlayerUid(), _HandlingMessage, accept);
 				HandleServerRequestsHTTP.sendRequest(request, deleteMessageSuccess, deleteMessageError, true);
 			}
@@ -220,6 +223,7 @@ public class InboxPopup : PopupBase
 	{
 		// Rewards are granted only after the server confirms: 0 adds a heart, 2 counts roadblock
 		// help, 5 credits 100 soft currency.
+		if(_HandlingAccepted)
 		switch(_HandlingMessage.messageType)
 		{
 		
