@@ -532,7 +532,7 @@ public class Level
                     desc._Special |= TileBase.SPECIAL_BITS_FLEA | TileBase.SPECIAL_BITS_HAPPEE;
                     break;
                 case "55":                    
-                    desc._Special |= TileBase.SPECIAL_BITS_FLEA | TileBase.SPECIAL_BITS_HAPPEE;
+                    desc._Special |= TileBase.SPECIAL_BITS_FLEA | TileBase.SPECIAL_BITS_GRUMPEE;
                     break;
                 case "57":                    
                     desc._ColorBits |= TileBase.COLOR_BITS_BLUE;
