@@ -194,12 +194,12 @@ public class LevelButton
 		_Timer += Time.deltaTime;
 
 		// At 0.3 s the particle plays; at 0.8 s the button turns active and true is returned once.
-		// A single frame crossing both only plays the particle.
+		// A single frame crossing both plays the particle and activates the button.
 		if( lastTimer < PARTICLE_TIME && _Timer >= PARTICLE_TIME )
 		{
 			triggerParticle();
 		}
-		else if( lastTimer < BUTTON_ACTIVATE_TIME && _Timer >= BUTTON_ACTIVATE_TIME )
+		if( lastTimer < BUTTON_ACTIVATE_TIME && _Timer >= BUTTON_ACTIVATE_TIME )
 		{
 			active = true;
 
