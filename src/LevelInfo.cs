@@ -137,7 +137,7 @@ public class LevelInfo
 
 					// This runs after the try block. Automatic requirements therefore replace the
 					// Req_Score values that were just read.
-					if (!_ManualReqs)
+					if (!_ManualReqs && ObjectiveValues != null)
 						calculateAutomaticScoreReqs();
                 }
             }
