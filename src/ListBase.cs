@@ -19,11 +19,12 @@ public class ListBase
 		if(t != null)
 		{
 			// Searches only direct children of t by name.
-			_RootGO = t.FindChild(mainName).gameObject;
+			Transform found = t.FindChild(mainName);
+			_RootGO = found != null ? found.gameObject : null;
 		}
 		else
 		{
-			_RootGO = GameObject.Find(mainName).gameObject;
+			_RootGO = GameObject.Find(mainName);
 		}
 			
 		if(_RootGO != null){
