@@ -46,8 +46,6 @@ public class NoInternetConnectionPopup : GenericPopupBase
 		_Bevel = transform.FindChild("Bevel").GetComponent<UISprite>();
 		_Icon = _Bevel.transform.FindChild("Icon").GetComponent<UISprite>();
 		_Description = _Bevel.transform.FindChild("DescText").GetComponent<UILabel>();
-		// This turns the close button back on whatever _ShowX said above.
-		ct.gameObject.SetActive(true);
 
 
         _TitleBar.gameObject.SetActive(true);
