@@ -519,6 +519,7 @@ public class ProgressionView : ViewBase
         if (GeneralManager.instance != null)
         {
             GeneralManager.instance.removeEventListener("FacebookConnectLogout", updateFriendsOnMap);
+            GeneralManager.instance.removeEventListener("RoadBlockMessageUsed", roadBlockMessage);
         }
         // Drops pending request callbacks so a late reply does not reach this view after clean-up.
         HandleServerRequestsHTTP.tryRemoveCallback(mapRequestSuccess);
@@ -756,7 +757,7 @@ public class ProgressionView : ViewBase
             bool isPlayer = fbId == playerBFid;
             if (isPlayer)
             {
-                if (_SLastFBImageProgress == LAST_FB_IMAGE_PROGRESS_NOT_INITED || _SLastFBImageProgress == clampedPlayerIndex)
+                if (_SLastFBImageProgress == LAST_FB_IMAGE_PROGRESS_NOT_INITED || _SLastFBImageProgress >= clampedPlayerIndex)
                 {
                     _PlayerButton = createFBFrame(_ButtonList[clampedPlayerIndex], fbProfileImage);
                 } else
