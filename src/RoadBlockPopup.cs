@@ -170,11 +170,15 @@ public class RoadBlockPopup : PopupBase
                 _Times[MINUTES] = "0" + _Times[MINUTES];
 
             // In the last minute, the minutes slot shows seconds and its caption switches. The
-            // caption is never restored when minutes become non-zero again.
-            if (difference.Minutes==0 && difference.Minutes >= 0)
+            // caption is restored whenever more than a minute remains.
+            if (difference.Days == 0 && difference.Hours == 0 && difference.Minutes == 0)
             {
                 _Times[MINUTES] = _Times[SECONDS];
                 _MinutesLabel.text = "SECONDS";
+            }
+            else
+            {
+                _MinutesLabel.text = TextManager.Instance.getText(Collectible.ID_TID_RB_MINUTES);
             }
             _DaysContentLabel.text = _Times[DAYS];
             _HoursContentLabel.text = _Times[HOURS];
