@@ -7,9 +7,9 @@ public class Rotator : MonoBehaviour
 		void Update()
 		{
 				_Angle += Time.deltaTime * 12;
-				// The quaternion is built from raw components, not Euler angles; _Angle grows by
+				// The quaternion is built from Euler angles; _Angle grows by
 				// 12 per second.
-				transform.localRotation = new Quaternion(90, _Angle, 0, 1);
+				transform.localRotation = Quaternion.Euler(90, _Angle, 0);
 
 		}
 
