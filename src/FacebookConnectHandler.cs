@@ -548,9 +548,9 @@ public struct FacebookConnectHandler
 	private static void contactGameServer()
 	{
 		// The array holds one score per completed level index, e.g. lastCompletedLevelID 5 sends
-		// scores for levels 0-4; a negative id gives an empty array.
+		// scores for levels 0-5; with no level completed (-1) it is empty.
 		int numLvls = GeneralManager.lastCompletedLevelID;
-		int laenge = numLvls;
+		int laenge = numLvls + 1;
 		if(laenge < 0)
 		{
 			laenge = 0;
@@ -559,7 +559,7 @@ public struct FacebookConnectHandler
 		
 		if(numLvls > -1)
 		{
-			for(int i = 0; i < GeneralManager.lastCompletedLevelID; i++)
+			for(int i = 0; i <= GeneralManager.lastCompletedLevelID; i++)
 			{
 				scores[i] = GeneralManager.getLevelHighScore(i);			
 			}

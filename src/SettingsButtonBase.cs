@@ -102,14 +102,14 @@ public class SettingsButtonBase : InteractiveObject {
 
 		// A negative last completed level gives an empty score array instead of a negative array
 		// size.
-		int completeLength = GeneralManager.lastCompletedLevelID;
+		int completeLength = GeneralManager.lastCompletedLevelID + 1;
 		completeLength = Mathf.Max(0, completeLength);
 		int[] levelCompletes = new int[completeLength];
 		
-		// Scores are gathered for levels 0 to lastCompletedLevelID - 1, so the array length
+		// Scores are gathered for levels 0 to lastCompletedLevelID, so the array length
 		// matches the loop bound.
 		if(GeneralManager.lastCompletedLevelID > -1){
-			for (int i = 0; i < GeneralManager.lastCompletedLevelID; i++) {
+			for (int i = 0; i <= GeneralManager.lastCompletedLevelID; i++) {
 				levelCompletes[i] = GeneralManager.getLevelHighScore(i);
 			}
 		}

@@ -228,7 +228,7 @@ public class SettingsPopup : PopupBase
 		else
 			CRM.sendEvent ("gameplay", "in_game", null, "disconnect_pressed", null, null, null);		
 
-		int nLevels = GeneralManager.lastCompletedLevelID;
+		int nLevels = GeneralManager.lastCompletedLevelID + 1;
 		nLevels = Mathf.Max( 0, nLevels ); // Safe check if we disconnect before completing any level
 		// The array length is the count of completed levels, clamped to zero, so a player with no
 		// completed level (id -1) sends an empty list instead of throwing on a negative size.
@@ -236,9 +236,9 @@ public class SettingsPopup : PopupBase
 
 		if( GeneralManager.lastCompletedLevelID > -1 )
 		{
-			// Entry i holds the high score of level i. Levels 0 through lastCompletedLevelID - 1
-			// are sent, so with lastCompletedLevelID = 3 the array is { score0, score1, score2 }.
-			for(int i = 0; i < GeneralManager.lastCompletedLevelID; i++)
+			// Entry i holds the high score of level i. Levels 0 through lastCompletedLevelID
+			// are sent, so with lastCompletedLevelID = 3 the array is { score0, score1, score2, score3 }.
+			for(int i = 0; i <= GeneralManager.lastCompletedLevelID; i++)
 				levelUpdates[i] = GeneralManager.getLevelHighScore(i);
 		}
 
