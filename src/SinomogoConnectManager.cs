@@ -57,13 +57,14 @@ public class SinomogoConnectManager : MonoBehaviour
 				return;
 			}
 			
-			// This is read before getShareExpiredStatus, so a flag that call resets still counts
+			// This is read after getShareExpiredStatus, so a flag that call resets no longer counts
 			// as used here.
+			bool isShareLocked = getShareExpiredStatus();
 			bool isSharedAlready = PlayerPrefs.GetInt("CHN_DAILY_SHARE_USED", 0) != 0 ? true : false;
 			
 			// Credits at most once per window: only when the used flag is clear and no unexpired
 			// timestamp exists.
-			if (!getShareExpiredStatus() && !isSharedAlready)
+			if (!isShareLocked && !isSharedAlready)
 			{
 				//add bonus rewards	
 				SoftCurrencyManager.creditBalance(REWARD_AMOUNT);
