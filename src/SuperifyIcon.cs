@@ -28,11 +28,11 @@ public class SuperifyIcon : MonoBehaviour
     }
 
     /// <summary>
-    /// Destroying any one icon empties the whole list, so active becomes false for all of them.
+    /// Destroying an icon removes only that icon from the list, so active stays true while others remain.
     /// </summary>
     private void OnDestroy()
     {
-        _Pool.Clear();
+        _Pool.Remove(this);
     }
 
     private const int _PositionRandOffset = 93;
