@@ -23,10 +23,9 @@ public class SwitchColorAbility : AbilityComponent
                                 int randomIndex = UnityEngine.Random.Range(0, selection.Count);
 
                                 int currentColor = selection[randomIndex].getColorBits();
-                                // Sized for exactly one match to be skipped. If the tile's colour
-                                // is not in the usable list, all entries are written and k runs
-                                // past the end.
-                                int[] cArray = new int[_ConfigUsableColors.Count - 1];
+                                // Sized for every usable colour; k counts the entries written,
+                                // which is one fewer when the tile's colour is in the usable list.
+                                int[] cArray = new int[_ConfigUsableColors.Count];
                                 int k = 0;
 
                                 int j = 0;
@@ -40,11 +39,11 @@ public class SwitchColorAbility : AbilityComponent
                                         }
                                 }
 
-                                // With a single usable colour the array is empty and the tile is
+                                // With no other usable colour nothing is written and the tile is
                                 // left unchanged but still consumed.
-                                if (cArray.Length > 0)
+                                if (k > 0)
                                 {
-                                        int newColor = cArray[UnityEngine.Random.Range(0, cArray.Length)];
+                                        int newColor = cArray[UnityEngine.Random.Range(0, k)];
                                         selection[randomIndex].setAnimState(TileAnimStates.PRESTART, _Delay);
                                         selection[randomIndex].changeColor(newColor, 0, int.MaxValue);
                                 }
