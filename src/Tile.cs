@@ -1146,7 +1146,7 @@ public class Tile : TileBase {
 	}
 
 	public override void destroy(){
-		GameObject.Destroy(_Graphics);
+		GameObject.Destroy(_Graphics.gameObject);
 	}
 	
 	public void returnToPool(){
