@@ -29,6 +29,9 @@ TileAnimBase
             char.ToUpper( value [ 0 ] ) +
             value.Substring( 1 );
 
+            _StateIntPointerFetched =
+            false;
+
             // Setting the prefix re-runs init(), so the Animator or sprite lookup always follows
             // the current prefix.
             init();
@@ -200,9 +203,13 @@ TileAnimBase
         }
 
         // The Animator is switched off first; otherwise its curves could overwrite the dimmed
-        // colour on the next frame. This assumes _Anim is not null.
-        _Anim.enabled =
-        false;
+        // colour on the next frame. Sprite-only tiles have no Animator to switch off.
+        if (
+        _Anim != null )
+        {
+            _Anim.enabled =
+            false;
+        }
 
         int
         i =
@@ -233,8 +240,12 @@ TileAnimBase
         }
 
         // Restoring re-enables the Animator even if update() had disabled it after DISABLE_TIME.
-        _Anim.enabled =
-        true;
+        if (
+        _Anim != null )
+        {
+            _Anim.enabled =
+            true;
+        }
 
         int
         i =
@@ -311,8 +322,8 @@ TileAnimBase
         if (
         !_StateIntPointerFetched )
         {
-            // The hash of the prefix plus "state" is computed once and cached, so changing
-            // AnimPrefix later keeps the first hash.
+            // The hash of the prefix plus "state" is computed once and cached until AnimPrefix
+            // is set again.
             _StateIntPointer =
             Animator.StringToHash( _AnimPrefix + "state" );
 
