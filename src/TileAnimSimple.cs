@@ -25,6 +25,10 @@ public class TileAnimSimple : TileAnimBase
         _Enabled =
         true;
 
+        // No real state matches this, so the next changeState always applies.
+        _State =
+        int.MinValue;
+
         transform.localScale =
         Vector3.one;
 
@@ -42,6 +46,13 @@ public class TileAnimSimple : TileAnimBase
         {
             _Active.enabled =
             false;
+        }
+
+        if (
+        _Normal != null )
+        {
+            _Normal.enabled =
+            true;
         }
     }
 
