@@ -527,7 +527,7 @@ TileBase
         // Taking a special away goes back through changeColor, so the colour rules and health
         // rebuild run again.
         changeColor(
-        _ColorBits,
+        _ActsAsColorBits,
         _SpecialBits
         &
         ~mask,
@@ -677,14 +677,15 @@ TileBase
         _Healths == null
         || _HealthI
         >=
-        _Healths.Length )
+        _Healths.Length
+        || _MaxHealths[ _HealthI ] == 0 )
         {
             return
             0;
         }
 
         // Percent of the current layer, e.g. 1 of 3 left gives 33 by whole-number division; a zero
-        // max would divide by zero.
+        // max reads as zero.
         return
         _Healths[ _HealthI ]
         * 100
