@@ -151,13 +151,13 @@ public class Tools2D {
 	static public bool parallelToLineSeg(Vector2 point,Vector2 start, Vector2 end)
 	{
 		Vector2 vect1 = point - start;
-		Vector2 vect2 = point - start;
+		Vector2 vect2 = end - start;
 		Vector2 vect3 = point - end;
 		
 		float cp1_2 = Vector2.Dot(vect3, vect1);
-		float cp2_2 = Vector2.Dot(vect2, vect1);
+		float cp2_2 = vect2.x * vect1.y - vect2.y * vect1.x;
 		
-		if(cp1_2<=0 && cp2_2>=0)
+		if(cp1_2<=0 && Mathf.Approximately(cp2_2, 0f))
 		{
 			return true;
 		}
