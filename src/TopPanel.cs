@@ -68,14 +68,14 @@ public class TopPanel : MonoBehaviour {
 		_ParentAnchor.uiCamera 		= _ParentAnchor.container.transform.FindChild("Camera").GetComponent<Camera>();
 
 		// On the map the bar is marked hidden and then shown, so it bounces in from above. In
-		// other scenes it is marked shown but parked one background height off screen until a
+		// other scenes it is marked hidden and parked one background height off screen until a
 		// tween moves it.
 		if(Application.loadedLevelName == "Map"){
 			_ParentAnchor.container 	= _ParentAnchor.uiCamera.transform.FindChild("Panel").gameObject;
 			_CurrentlyShown = false;
 			show();
         }else{
-			_CurrentlyShown = true;
+			_CurrentlyShown = false;
 			_ParentAnchor.pixelOffset = new Vector3();	
 			_ParentAnchor.pixelOffset.y = _BackGroundRef.height;
 		}
