@@ -167,9 +167,9 @@ public class TutorialInstructor : MonoBehaviour
          }
 		 
 		_UseButton = showButton;
-		// The button is shown at once here, but Update hides nothing; _UseButton with _ButtonTimer
+		// The button is hidden here; _UseButton with _ButtonTimer
 		// only turns it on after BUTTON_TIME, 0.8 s.
-		_Button.gameObject.SetActive(showButton);
+		_Button.gameObject.SetActive(false);
 		
 		
 		
