@@ -515,10 +515,10 @@ public class TutorialModule
 		TileBase[] tiles = gr.getTiles();
 		TileBase tile;
 
-		// Unlike the other loops here, this one has no null check, so every slot in getTiles()
-		// must hold a tile.
+		// Like the other loops here, empty slots in getTiles() are skipped.
 		for (int i = tiles.Length; --i >= 0; ) {
 			tile = tiles[i];
+			if (tile == null) continue;
 			// color and special are bitmasks. A tile stays usable if any of its color bits or any
 			// of its special bits overlap them. Passing 0 for both disables every tile.
 			if ((tile.getColorBits() & color) != 0 || (tile.getSpecialBits() & special) != 0) {
@@ -562,9 +562,9 @@ public class TutorialModule
 		TileBase[] tiles = gr.getTiles();
 		Tile tile;
 		
-		// This loop does not skip null entries, unlike the array overload above.
+		// This loop skips null entries, like the array overload above.
 		foreach (TileBase t in tiles) {
-			t.disableCollider();
+			if (t != null) t.disableCollider();
 		}
 
 		tile = gr.getNonEmptyTile(position.x, position.y);
@@ -874,7 +874,7 @@ public class TutorialModule
 		}
 
 		// update the finger placement
-		if (_Chain != null && _Pointer != null) {
+		if (_Chain != null && _Pointer != null && _Chain.Length > 1) {
 
 			if (_DrawState == STATE_FADE_IN) {
 				_Pointer.alpha += Time.deltaTime;
