@@ -134,6 +134,8 @@ public class Utils
             obj.transform.localScale = new Vector3(1, 1, 1);
             obj.transform.localPosition = Vector3.zero;
             obj.transform.localRotation = new Quaternion(0, 0, 0, 0);
+
+            newObj = obj;
         }
 
         return newObj;
