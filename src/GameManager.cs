@@ -98,11 +98,11 @@ public class GameManager : MonoBehaviour
 		}
     }
 
-    private void OnApplicationPause(bool focusStatus)
+    private void OnApplicationPause(bool pauseStatus)
 	{
 		if(_CurrentGame != null)
 		{
-			_CurrentGame.onFocus(!focusStatus);
+			_CurrentGame.onFocus(!pauseStatus);
 		}
     }
 
