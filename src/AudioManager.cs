@@ -168,7 +168,7 @@ public class AudioManager : MonoBehaviour {
         {
             // Ids of 0 or below are ignored. A positive id selects the character variant through
             // the MapCharacterID parameter.
-            playOneShot(ID_SFX_MAP_CHARACTER_SFX, Vector3.zero, 1.0f, "MapCharacterID", (float)_Id);
+            playOneShot(ID_SFX_MAP_CHARACTER_SFX, Vector3.zero, 1.0f, "MapCharacterID", _Id);
         }
 	}
 
@@ -1144,7 +1144,7 @@ public class AudioManager : MonoBehaviour {
         {
             return;
         }
-        float _CollectChange = (float)step;
+        float _CollectChange = step;
     }
 
 	public static void sendPopupVisible(bool popupVisible)

@@ -57,7 +57,7 @@ public class DailyRewarder {
 		}
 
 		// Whole days since DateTime.MinValue, taken in UTC.
-		int today = (int)((_ServerTime - DateTime.MinValue).Days);
+		int today = (_ServerTime - DateTime.MinValue).Days;
 		consecutives = PlayerPrefs.GetInt (CONSECUTIVE, 0);
 		int lastAwarded = PlayerPrefs.GetInt (LAST_AWARDED, 0);
 		int diff = today - lastAwarded;
@@ -94,7 +94,7 @@ public class DailyRewarder {
 		if (!_Enabled) {
 			return;
 		}
-		int today = (int)((_ServerTime - DateTime.MinValue).Days);
+		int today = (_ServerTime - DateTime.MinValue).Days;
 		int consecutives = PlayerPrefs.GetInt (CONSECUTIVE, 0);
 		int lastAwarded = PlayerPrefs.GetInt (LAST_AWARDED, 0);
 		int diff = today - lastAwarded;

@@ -6,7 +6,7 @@ public class DontDestroyOnLoad : MonoBehaviour {
 	/// Keeps this object across scene loads; subclasses hook in through awake() instead of Awake.
 	/// </summary>
 	void Awake () {    
-		DontDestroyOnLoad(gameObject as GameObject);
+		DontDestroyOnLoad(gameObject);
 		awake ();
 	}
 	

@@ -139,7 +139,7 @@ public struct FacebookConnectHandler
 			string requestTitle = TextManager.Instance.getText("TID_FB_HEART_REQUEST_TITLE");
 			string requestMessage = TextManager.Instance.getText("TID_FB_HEART_REQUEST_MESSAGE");
 			_NativeDialogOpen = true;
-			FB.AppRequest(requestMessage,ids,filters,null,null,((Int32)1)+string.Empty,requestTitle,facebookHeartRequestCallback);	
+			FB.AppRequest(requestMessage,ids,filters,null,null,1+string.Empty,requestTitle,facebookHeartRequestCallback);	
 		}	
 	}
 	
@@ -228,7 +228,7 @@ public struct FacebookConnectHandler
 			string requestTitle = TextManager.Instance.getText("TID_FB_INVITE_TITLE");
 			string requestMessage = TextManager.Instance.getText("TID_FB_INVITE_MESSAGE");
 			_NativeDialogOpen = true;
-			FB.AppRequest(requestMessage,ids,null,null,null,((Int32)4)+string.Empty, requestTitle, facebookInviteCallback);	
+			FB.AppRequest(requestMessage,ids,null,null,null,4+string.Empty, requestTitle, facebookInviteCallback);	
 		}	
 	}
 	
@@ -293,7 +293,7 @@ public struct FacebookConnectHandler
 			string requestTitle = TextManager.Instance.getText("TID_FB_KEY_REQUEST_TITLE");
 			string requestMessage = TextManager.Instance.getText("TID_FB_KEY_REQUEST_MESSAGE");
 			_NativeDialogOpen = true;
-			FB.AppRequest(requestMessage,ids,filters,null,null,((Int32)3)+string.Empty,requestTitle, facebookKeyRequestCallback);	
+			FB.AppRequest(requestMessage,ids,filters,null,null,3+string.Empty,requestTitle, facebookKeyRequestCallback);	
 		}	
 	}
 	

@@ -321,7 +321,7 @@ public class GeneralManager : EventDispatcher
 			// null means not blocked or already expired.
 			if(storedtime.CompareTo(DateTime.Now) > 0 )
 			{
-				return ((TimeSpan)(storedtime - DateTime.Now)).TotalSeconds.ToString();
+				return (storedtime - DateTime.Now).TotalSeconds.ToString();
 			}
 		}
 		

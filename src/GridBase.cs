@@ -73,7 +73,7 @@ public abstract class GridBase
 
     public void placeTile(Tile item)
     {
-        placeTile(item.getX(), item.getY(), (TileBase)item);
+        placeTile(item.getX(), item.getY(), item);
     }
     
     /// <summary>

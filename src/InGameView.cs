@@ -157,7 +157,7 @@ public class InGameView : MonoBehaviour
 		_RayParticle.gameObject.SetActive(AssetSettings.deviceProfile().getAssetProfile().UseParticles);
 
 		_BGSprite = GameObject.Find("BackgroundImage").GetComponent<SpriteRenderer>();
-		_BGSprite.sprite = (Sprite)Resources.Load<Sprite>(getBGImage());
+		_BGSprite.sprite = Resources.Load<Sprite>(getBGImage());
 		_BGSprite.color = Color.white;
 
 		_LevelsEntry = GeneralManager.getLevelInfo(GameManager.instance.currentLevel.levelId);

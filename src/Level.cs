@@ -676,7 +676,7 @@ public class Level
     void readTileData()
     {
         Level _level = GeneralManager.loadTiledLevel( _LevelId );
-        _TileData = (string)_level._LevelData;
+        _TileData = _level._LevelData;
 
         string[] splitData = _TileData.Split( new char[] { ';' } );
         string[][] layers = new string[ splitData.Length-1 ][];

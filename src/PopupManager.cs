@@ -151,7 +151,7 @@ public class PopupManager
         if (_Banner == null)
         {
             GameObject banner = Object.Instantiate(Resources.Load(prefabName)) as GameObject;
-            _Banner = banner.GetComponent<T>() as BannerBase;
+            _Banner = banner.GetComponent<T>();
             // One step above the current popup depth, so the banner draws over every open popup.
             _Banner.setDepth(_OngoingDepth + 1);
             _Banner.setDelay(delaySecs);

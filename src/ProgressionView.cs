@@ -122,7 +122,7 @@ public class ProgressionView : ViewBase
 
     public static void quiteGamePopup()
     {
-        QuitLevelPopup popup = (QuitLevelPopup)PopupManager.instance.openPopup<QuitLevelPopup>("Popups/QuitGamePopup");
+        QuitLevelPopup popup = PopupManager.instance.openPopup<QuitLevelPopup>("Popups/QuitGamePopup");
         popup.setParams(TextManager.Instance.getText("TID_CONFIRM_EXIT_TITLE"), TextManager.Instance.getText("TID_CONFIRM_EXIT_DESC"), "UI_char_host_sad_01", TextManager.Instance.getText("TID_QUIT_GAME_NO"), TextManager.Instance.getText("TID_QUIT_GAME_YES"), null, quiteGame, null, null);
     }
     
@@ -198,7 +198,7 @@ public class ProgressionView : ViewBase
                 _BGList.Add(newMapTile.GetComponent<MapBGImageSetter>());
                 newMapTile.transform.parent = mapUI;
                 newMapTile.transform.localScale = Vector3.one;
-                newMapTile.transform.localPosition = (Vector2)(getMapPosition(i));
+                newMapTile.transform.localPosition = getMapPosition(i);
                 // Tiles must be processed in order, because button and roadblock numbering
                 // continues from the counts already collected.
                 extractButtonsFromMApPrefab(newMapTile.transform, i, _StaticPanel.gameObject);
@@ -208,7 +208,7 @@ public class ProgressionView : ViewBase
             for (int i = 0; i < _MapImageEntryList.Count; i++)
             {
                 GameObject newMapTile = _BGList[i].gameObject;
-                newMapTile.transform.localPosition = (Vector2)(getMapPosition(i + 1));
+                newMapTile.transform.localPosition = getMapPosition(i + 1);
             }
         }
 
@@ -843,7 +843,7 @@ public class ProgressionView : ViewBase
         }
         if (baseEvent != null)
         {
-            int levelId = ((Component) baseEvent.target).GetComponent<InteractiveObject>().id;
+            int levelId = baseEvent.target.GetComponent<InteractiveObject>().id;
             GeneralManager.instance.levelIDToStart = levelId;
             // Analytics use the one-based level number.
             int startLevel = levelId + 1;

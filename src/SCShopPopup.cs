@@ -125,7 +125,7 @@ public class SCShopPopup : PopupBase
     {
         if (!SCShopPopup._BuyLock)
         {
-            InteractiveObject clickObject = ((Component)baseEvent.target).GetComponent<InteractiveObject>();
+            InteractiveObject clickObject = baseEvent.target.GetComponent<InteractiveObject>();
             // The id is the panel index set in start, and this bound keeps the list lookup in
             // range.
             if (clickObject != null && clickObject.id < shopItemList.Length)

@@ -221,7 +221,7 @@ public class StarterPackPopup : PopupBase
 		{
 			if( GeneralManager.UnibillerInitState != UnibillState.CRITICAL_ERROR)
 			{
-				io = ((Component)baseEvent.target).GetComponent<InteractiveObject>();
+				io = baseEvent.target.GetComponent<InteractiveObject>();
 				if( io != null)
 				{
 					if(this._ExtraSlotItem != null)

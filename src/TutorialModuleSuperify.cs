@@ -20,7 +20,7 @@ class TutorialModuleSuperify : TutorialModule
             case 1:
                 // Masks only the tile at the custom spot; the cast truncates the spot coordinates
                 // to whole cells.
-                maskTiles((int)_CustomSpot.x, (int)_CustomSpot.y, 0f, 1, 1, 0f);
+                maskTiles(_CustomSpot.x, _CustomSpot.y, 0f, 1, 1, 0f);
                 showInstructor(TextManager.Instance.getText("TID_TUTORIAL_SUPERIFY_1"), 0, 1, true);
                 break;
                 
