@@ -60,12 +60,12 @@ public class NoConnectionPopper : MonoBehaviour {
 		}
 		else if(mode == MODE_DISCONNECT_ERROR)
 		{
-			_Label.text = TextManager.Instance.getText("TID_DISCONNECT_FAIL_NO_CONNECTION");
+			_Label.text = TextManager.Instance.getText("TID_DISCONNECT_FAIL_SERVER_ERROR");
 			_Icon.spriteName = ICON_CONNECTION;
 		}
 		else if(mode == MODE_DISCONNECT_NO_NETWORK)
 		{
-			_Label.text = TextManager.Instance.getText("TID_DISCONNECT_FAIL_SERVER_ERROR");
+			_Label.text = TextManager.Instance.getText("TID_DISCONNECT_FAIL_NO_CONNECTION");
 			_Icon.spriteName = ICON_CONNECTION;
 		}
 		 
